@@ -1,0 +1,131 @@
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using Android.OS;
+using Xamarin.Forms;
+using GalnoNor.Droid.Helpers;
+using GalnoNor.Droid.Services;
+using GalnoNor.Droid.View;
+using GalnoNor.Views.Pages;
+
+namespace GalnoNor.Droid
+{
+	/// <summary>
+	/// ConfigurationChanges lists ScreenSize and Orientation, so a rotation or resize does not
+	/// recreate the activity and OnCreate does not run again for it.
+	/// </summary>
+	[Activity (Label = "Jane Doe", Icon = "@drawable/icon", Theme = "@style/MainTheme", MainLauncher = true, ConfigurationChanges =  ConfigChanges.ScreenSize | ConfigChanges.Orientation,ScreenOrientation = ScreenOrientation.Portrait)]
+	public class MainActivity : global::Xamarin.Forms.Platform.Android.FormsAppCompatActivity
+	{
+		protected override void OnCreate (Bundle bundle)
+		{
+			TabLayoutResource = Resource.Layout.Tabbar;
+			ToolbarResource = Resource.Layout.Toolbar;
+
+			base.OnCreate (bundle);
+
+			Xamarin.Forms.Forms.Init (this, bundle);
+			// Runs before LoadApplication so Settings.OpeningDirection is already set when App is
+			// constructed.
+			setOpeningDirection();
+			LoadApplication (new App ());
+		}
+
+		private void setOpeningDirection()
+		{
+			var bundle = Intent.Extras;
+			// A launch without the notification bundle resets OpeningDirection to 0.
+			if (bundle != null && bundle.ContainsKey("notificationtypebundle"))
+			{
+				bundle = Intent.GetBundleExtra("notificationtypebundle");
+				if (bundle!=null)
+				{
+					var notificationType = (NotificationType)bundle.GetInt("notificationtype");
+					switch (notificationType)
+					{
+						case NotificationType.NewPost:
+							Settings.OpeningDirection=OPENINGDIRECTION.CAM;
+							break;
+						case NotificationType.NewComment:
+							Settings.OpeningDirection = OPENINGDIRECTION.NOTIFICATIONS;
+							break;
+						case NotificationType.NewAnswer:
+							Settings.OpeningDirection = OPENINGDIRECTION.MYPOSTS;
+							break;
+						case NotificationType.NewVote:
+							// An unrecognised notification type hits the default case and leaves
+							// the previously stored OpeningDirection unchanged.
+							Settings.OpeningDirection = 0;
+							break;
+						default:
+							break;
+					}
+				}
+				else
+					Settings.OpeningDirection = 0;				
+			}
+			else
+				Settings.OpeningDirection = 0;		
+		}
+
+		private void ClearAllNotificaton()
+		{
+			try
+			{
+				NotificationManager notificationManager = (NotificationManager)GetSystemService(Context.NotificationService);
+				notificationManager.CancelAll();
+			}
+			catch { }
+		}
+
+		protected override void OnStart()
+		{
+			base.OnStart();
+			
+			try
+			{
+				Intent serviceIntent = new Intent(this, typeof(MyService));
+				StartService(serviceIntent);
+				// Runs on every OnStart, so any notification posted while the app was away is
+				// removed each time it returns to the foreground.
+				ClearAllNotificaton();
+			}
+			catch { }		
+		}
+
+		protected override void OnResume()
+		{
+			base.OnResume();		
+			try
+			{
+				Helpers.Settings.ApplicationState = ApplicationStates.Resumed;
+			}
+			catch { }
+		}
+
+		protected override void OnPause()
+		{
+			base.OnPause();	
+			try
+			{
+				Helpers.Settings.ApplicationState = ApplicationStates.Paused;
+			}
+			catch { }
+		}
+
+		protected override void OnStop()
+		{
+			// Writes the state before base.OnStop, while the other lifecycle methods write it
+			// after their base call.
+			try
+			{				
+				Helpers.Settings.ApplicationState = ApplicationStates.Stopped;
+			}
+			catch { }
+			base.OnStop();
+		}
+	}
+}
