@@ -122,7 +122,7 @@ namespace GalnoNor.NewControls
                             {
                                 if (!await FileManager.fileExists("BigImage", item.Image))
                                 {
-                                    string b = await FileManager.saveFileFromUrl(String.Format("http://203.0.113.10/gallery/Images/{0}", item.Image), "BigImage");
+                                    string b = await FileManager.saveFileFromUrl(String.Format("http://" + Helpers.Settings.ServerAddress + "/gallery/Images/{0}", item.Image), "BigImage");
                                 }
                             }
                         }

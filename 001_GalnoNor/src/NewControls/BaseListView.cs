@@ -238,7 +238,7 @@ namespace GalnoNor.NewControls
                                     // A file already saved under "BigImage" is not fetched again.
                                     if (!await FileManager.fileExists("BigImage", item.Image))
                                     {
-                                        string b = await FileManager.saveFileFromUrl(String.Format("http://203.0.113.10/gallery/Images/{0}", item.Image), "BigImage");
+                                        string b = await FileManager.saveFileFromUrl(String.Format("http://" + Helpers.Settings.ServerAddress + "/gallery/Images/{0}", item.Image), "BigImage");
                                     }
                                 }
                             }
@@ -258,7 +258,7 @@ namespace GalnoNor.NewControls
                             {
                                 if (!await FileManager.fileExists("BigImage", item.Image))
                                 {
-                                    string b = await FileManager.saveFileFromUrl(String.Format("http://203.0.113.10/gallery/Images/Thumbnails/{0}", item.Image), "BigImage");
+                                    string b = await FileManager.saveFileFromUrl(String.Format("http://" + Helpers.Settings.ServerAddress + "/gallery/Images/Thumbnails/{0}", item.Image), "BigImage");
                                 }
                             }
                         }

@@ -10,6 +10,7 @@ using Xamarin.Forms;
 using PCLStorage;
 using System.IO;
 using GalnoNor.NewControls.XamMd5;
+using FileAccess = PCLStorage.FileAccess;
 
 
 namespace GalnoNor.NewControls

@@ -43,7 +43,7 @@ namespace GalnoNor.Views.Converter
             //view this image is exists in local storage (BigImage file)
             if (!await NewControls.FileManager.fileExists("BigImage", imageName))
             {
-                Uri uri = new Uri("http://203.0.113.10/galtatra/Images/" + imageName);
+                Uri uri = new Uri("http://" + Helpers.Settings.ServerAddress + "/galtatra/Images/" + imageName);
                 ((Image)parameter).Source = ImageSource.FromUri(uri);
             }
         }

@@ -158,7 +158,7 @@ namespace GalnoNor.Views.Converter
                         var _whoami = GalnoNor.NewControls.Methods.getItemResponse<WhoAmI>(response);
                         if (!await FileManager.fileExists("BigImage", _whoami.Image))
                         {
-                            path = await FileManager.saveFileFromUrl("http://203.0.113.10/media/Images/Thumbnails/" + _whoami.Image, "BigImage");
+                            path = await FileManager.saveFileFromUrl("http://" + Helpers.Settings.ServerAddress + "/media/Images/Thumbnails/" + _whoami.Image, "BigImage");
                         }
                     }
                 }

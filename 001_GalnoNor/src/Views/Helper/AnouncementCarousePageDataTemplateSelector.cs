@@ -34,7 +34,7 @@ namespace GalnoNor.Views.Helper
                 {
                     // Videos on this host use the native video template; every other video URL is
                     // shown through the HTML template.
-                    if (announcement.Video.Contains("203.0.113.10/galtatra"))
+                    if (announcement.Video.Contains(Helpers.Settings.ServerAddress + "/galtatra"))
                     {
                         selectedDataTemplate = this.AnnounementDetailVideoTemplate;
                     }

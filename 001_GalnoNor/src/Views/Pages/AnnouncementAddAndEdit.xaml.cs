@@ -320,7 +320,7 @@ namespace GalnoNor.Views.Pages
                         // adds.
                         DateTime now = GalnoNor.Views.Methods.General.getServerDate();
                         announcement._Owner = 13;
-                        announcement._Category = ((Category)picker1.SelectedItem)._Id;
+                        announcement._Category = ((Core.Category)picker1.SelectedItem)._Id;
                         // Index 0 of picker3 is the "all groups" entry, which is stored as group
                         // 0. Any other entry is turned back into an id by matching its name.
                         announcement._Group = (picker3.SelectedIndex == 0) ? 0 : getGroupId(picker3.SelectedItem.ToString().Trim());
@@ -339,7 +339,7 @@ namespace GalnoNor.Views.Pages
                             if (await NewControls.FileManager.fileExists("BigImage", this.announcement.Image))
                             {
                                 Stream img= await (await NewControls.FileManager.getFileFromFolder("BigImage", this.announcement.Image)).OpenAsync(PCLStorage.FileAccess.Read);
-                                bool response = await NewControls.FileManager.uploadImage("BigImage", this.announcement.Image, "http://203.0.113.10/app/Mobile/__upload.php", "Image", img);
+                                bool response = await NewControls.FileManager.uploadImage("BigImage", this.announcement.Image, "http://" + Helpers.Settings.ServerAddress + "/app/Mobile/__upload.php", "Image", img);
                             }
                         }
 

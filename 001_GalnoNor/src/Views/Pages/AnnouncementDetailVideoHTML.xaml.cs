@@ -8,6 +8,7 @@ using Xamarin.Forms.Xaml;
 
 namespace GalnoNor.Views.Pages
 {
+	using Methods = GalnoNor.NewControls.Methods;
 	/// <summary>
 	/// Sınıf, Xamarin.Forms.ContentPage görünümünden faydalanmaktadır. Kod-arkası XAML kullanarak
 	/// içerik görünümü gösterir.

@@ -10,6 +10,7 @@ using GalnoNor.Core;
 
 namespace GalnoNor.Views.Pages
 {
+	using Methods = GalnoNor.NewControls.Methods;
 	/// <summary>
 	/// Sınıf, Xamarin.Forms.ContentPage görünümünden faydalanmaktadır. Kod-arkası XAML kullanarak
 	/// içerik görünümü gösterir.
@@ -94,7 +95,7 @@ namespace GalnoNor.Views.Pages
 									await Navigation.PushAsync(new AnnouncementDetail(ann));	
 								}
 								else {
-									if (ann.Video.Contains("203.0.113.10/media")) {
+									if (ann.Video.Contains(Helpers.Settings.ServerAddress + "/media")) {
 										await Navigation.PushAsync(new AnnouncementDetailVideo (ann));	
 									}
 									else {

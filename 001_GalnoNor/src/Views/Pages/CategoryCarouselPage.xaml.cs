@@ -12,6 +12,7 @@ using Xamarin.Forms;
 
 namespace GalnoNor.Views.Pages
 {
+    using Methods = GalnoNor.NewControls.Methods;
     public class CategoryCarouselPage : CarouselPage
     {
         object items;
@@ -203,7 +204,7 @@ namespace GalnoNor.Views.Pages
                                 {
                                     if (!(await FileManager.fileExists("BigImage", item.Image)))
                                     {
-                                        await FileManager.saveFileFromUrl("http://203.0.113.10/media/Images/" + item.Image, "BigImage");
+                                        await FileManager.saveFileFromUrl("http://" + Helpers.Settings.ServerAddress + "/media/Images/" + item.Image, "BigImage");
                                     }
                                 }
                             }

@@ -178,7 +178,7 @@ namespace GalnoNor.Views.Pages
                                 // exists in the "BigImage" folder. A stale file is never
                                 // refreshed.
                                 bool isExists = await FileManager.fileExists("BigImage", classItem.Image);
-                                if (isExists == false) { string savedPath = await FileManager.saveFileFromUrl("http://203.0.113.10/app/Images/Thumbnails/" + classItem.Image, "BigImage"); }
+                                if (isExists == false) { string savedPath = await FileManager.saveFileFromUrl("http://" + Helpers.Settings.ServerAddress + "/app/Images/Thumbnails/" + classItem.Image, "BigImage"); }
                             }
                         }
                     }

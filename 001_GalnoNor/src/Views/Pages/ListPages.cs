@@ -45,7 +45,7 @@ namespace GalnoNor.Views.Pages
                     // SelectedItem is read when the action runs, so the request targets whichever
                     // category is selected at that moment; with no selection the null access is
                     // swallowed and DeleteRequest keeps its previous value.
-                    var category = categorieslp.listView.SelectedItem as Category;
+                    var category = categorieslp.listView.SelectedItem as Core.Category;
 
                     var bindings = new Dictionary<String, Object>();
                     bindings.Add("_Id", category._Id);
@@ -76,7 +76,7 @@ namespace GalnoNor.Views.Pages
 
                                                    try
                                                    {
-                                                       var category = categorieslp.listView.SelectedItem as Category;
+                                                       var category = categorieslp.listView.SelectedItem as Core.Category;
 
                                                        var bindings = new Dictionary<String, Object>();
                                                        bindings.Add("_Id", category._Id);
@@ -455,7 +455,7 @@ namespace GalnoNor.Views.Pages
                     var valvolioProfil = new ValvolioRadiusAndBorderImage();
                     // The profile picture and the ban icon get their images through converters
                     // from the Image and Banned fields.
-                    valvolioProfil.SetBinding(ValvolioRadiusAndBorderImage.SourceProperty, "Image", converter: new ImageSourceConverter());
+                    valvolioProfil.SetBinding(ValvolioRadiusAndBorderImage.SourceProperty, "Image", converter: new Views.Converter.ImageSourceConverter());
                     var name = new FirstLetterColorfulLabel(); name.SetDynamicResource(Label.TextColorProperty, "TextColor"); name.SetBinding(Label.TextProperty, "Name");
                     name.VerticalOptions = LayoutOptions.Center;
                     var valvolioBan = new Image { };

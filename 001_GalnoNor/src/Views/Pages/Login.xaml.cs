@@ -230,7 +230,7 @@ namespace GalnoNor.Views.Pages {
             NewControls.ServerInfo info = new NewControls.ServerInfo();
             try {
                 info.ExtraKeys = new List<KeyValuePair<string, string>>();
-                info.APP_SERVER_SCRIPT_PAHT = "http://203.0.113.10/galtatra/Mobile/__main.php";
+                info.APP_SERVER_SCRIPT_PAHT = "http://" + Settings.ServerAddress + "/galtatra/Mobile/__main.php";
                 info.POST_METHOD_JSON_PACK = "galtatra_jpck";
             } catch { }
             return info;

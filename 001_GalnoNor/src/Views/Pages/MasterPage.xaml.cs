@@ -11,6 +11,7 @@ using GalnoNor.Views.Controls.MenuItems;
 using GalnoNor.Views.Controls.Pages;
 using GalnoNor.Language;
 using GalnoNor.Helpers;
+using MenuItem = GalnoNor.Views.Controls.MenuItems.MenuItem;
 
 namespace GalnoNor.Views.Pages
 {

@@ -11,6 +11,7 @@ using System.Collections.ObjectModel;
 
 namespace GalnoNor.Views.Pages
 {
+    using Methods = GalnoNor.NewControls.Methods;
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MemberGroups : ContentPage
     {

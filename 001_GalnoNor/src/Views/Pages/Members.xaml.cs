@@ -15,6 +15,7 @@ using GalnoNor.Views.Controls.Labels;
 
 namespace GalnoNor.Views.Pages
 {
+    using Methods = GalnoNor.NewControls.Methods;
     public class xMemberGroup
     {
         public int _Owner { get; set; }
@@ -85,7 +86,7 @@ namespace GalnoNor.Views.Pages
             Grid grid = new Grid();
 
             var valvolioProfil = new ValvolioRadiusAndBorderImage();
-            valvolioProfil.SetBinding(Image.SourceProperty, "Image", BindingMode.Default, new ImageSourceConverter());
+            valvolioProfil.SetBinding(Image.SourceProperty, "Image", BindingMode.Default, new Views.Converter.ImageSourceConverter());
 
             var name = new FirstLetterColorfulLabel();
             name.SetDynamicResource(Label.TextColorProperty, "TextColor");

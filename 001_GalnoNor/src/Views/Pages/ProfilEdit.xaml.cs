@@ -86,7 +86,7 @@ namespace GalnoNor.Views.Pages
                                 }
                                 else
                                 {
-                                    image1.Source = await GalnoNor.NewControls.FileManager.saveFileFromUrl("http://203.0.113.10/app/Images/Thumbnails/" + fileMd5Name, "BigImage");
+                                    image1.Source = await GalnoNor.NewControls.FileManager.saveFileFromUrl("http://" + Helpers.Settings.ServerAddress + "/app/Images/Thumbnails/" + fileMd5Name, "BigImage");
                                 }
 
                             });
@@ -184,7 +184,7 @@ namespace GalnoNor.Views.Pages
                     {
                         IFile file = await GalnoNor.NewControls.FileManager.getFileFromFolder("BigImage", fileMd5Name);
                         System.IO.Stream stream = await file.OpenAsync(FileAccess.Read);
-                        success = await GalnoNor.NewControls.FileManager.uploadImage("BigImage", fileMd5Name, "http://203.0.113.10/app/Mobile/__upload.php", "Thumb", stream);
+                        success = await GalnoNor.NewControls.FileManager.uploadImage("BigImage", fileMd5Name, "http://" + Helpers.Settings.ServerAddress + "/app/Mobile/__upload.php", "Thumb", stream);
                     }
                 }
 

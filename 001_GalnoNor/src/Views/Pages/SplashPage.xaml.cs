@@ -6,6 +6,7 @@ using GalnoNor.NewControls;
 
 namespace GalnoNor.Views.Pages
 {
+	using Methods = GalnoNor.NewControls.Methods;
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SplashPage : ContentPage
 	{

@@ -5,6 +5,7 @@ using Xamarin.Forms.Xaml;
 
 namespace GalnoNor.Views.Pages
 {
+    using Methods = GalnoNor.NewControls.Methods;
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ZoomPage : ContentPage
     {

@@ -34,10 +34,10 @@ namespace GalnoNor.Views.Controls.MenuItems
         public bool BadgeIsVisible { get { return badge.IsVisible; } set { badge.IsVisible = value; } }
 
 
-        public enum MenuType : byte {  Category, SubCategory, LineTextLine  }
+        public enum MenuType : byte {  Category, SubCategory, LineTextLine, Default = Category, DropDown = SubCategory, Title = LineTextLine  }
         private MenuType menuType;
 
-        public enum PageOpeningType : byte { Push, PushModal, NavigationPage  }
+        public enum PageOpeningType : byte { Push, PushModal, NavigationPage, Modal = PushModal, Popup = PushModal  }
 
 
         /// <summary>

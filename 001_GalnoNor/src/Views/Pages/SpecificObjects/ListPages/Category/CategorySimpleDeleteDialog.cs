@@ -12,6 +12,7 @@ using GalnoNor.Core;
 
 namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
 {
+    using Methods = GalnoNor.NewControls.Methods;
     /// <summary>
     /// Confirmation popup that deletes the category selected in the list on the server, hides its
     /// direct subcategories, then mirrors both changes in local storage, the menu and the list.

@@ -10,6 +10,7 @@ using GalnoNor.Core;
 
 namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
 {
+    using Methods = GalnoNor.NewControls.Methods;
     /// <summary>
     /// Popup that creates a top-level category on the server and, on success, adds it to local
     /// storage and refreshes the menu and list.

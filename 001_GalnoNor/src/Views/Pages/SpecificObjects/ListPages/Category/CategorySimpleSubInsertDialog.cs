@@ -10,6 +10,7 @@ using GalnoNor.Core;
 
 namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
 {
+    using Methods = GalnoNor.NewControls.Methods;
     /// <summary>
     /// Popup that creates a subcategory under the category selected in the list when the dialog was
     /// opened.

@@ -10,6 +10,7 @@ using Xamarin.Forms;
 
 namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Members
 {
+    using Methods = GalnoNor.NewControls.Methods;
     /// <summary>
     /// Page that shows a server list in pages of WillWantItemCount rows, fetching the next page as
     /// rows appear, and swapping to a separate search result list while search text is three

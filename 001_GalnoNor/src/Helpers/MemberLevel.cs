@@ -1,0 +1,10 @@
+namespace GalnoNor.Helpers
+{
+    public enum MemberLevel
+    {
+        Owner = -1,
+        Anonymous = 0,
+        Anonymities = 0,
+        Member = 1
+    }
+}

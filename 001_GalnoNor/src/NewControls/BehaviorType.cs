@@ -1,0 +1,8 @@
+namespace GalnoNor.NewControls
+{
+    public enum BehaviorType
+    {
+        Add,
+        Update
+    }
+}

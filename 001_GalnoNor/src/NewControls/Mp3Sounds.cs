@@ -1,0 +1,7 @@
+namespace GalnoNor.NewControls
+{
+    public enum Mp3Sounds
+    {
+        SendMessageSound
+    }
+}

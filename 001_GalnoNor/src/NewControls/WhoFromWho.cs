@@ -1,0 +1,8 @@
+namespace GalnoNor.NewControls
+{
+    public enum WhoFromWho
+    {
+        Member_Owner,
+        Owner_Member
+    }
+}

@@ -1,0 +1,113 @@
+using System;
+using GalnoNor.Core;
+using GalnoNor.Language;
+using GalnoNor.Models;
+using GalnoNor.NewControls;
+using GalnoNor.Views.Controls.Labels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace GalnoNor.Views.Pages
+{
+    /// <summary>
+    /// The signed-in person's profile as sign-in (or the last profile edit) stored it: picture,
+    /// name, phone, e-mail, who-am-I text and the social links, which open in the browser. Its
+    /// buttons open ProfilEdit and ChangePassword modally.
+    /// </summary>
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MyProfil : ContentPage
+    {
+        public MyProfil()
+        {
+            InitializeComponent();
+            try
+            {
+                User user = App.vt.getUser();
+                About about = App.vt.getAbout();
+                SocialNetwork socialNetwork = App.vt.getSocialNetwork();
+
+                label1.NewText = user.Name;
+                addRow(Res.PhoneNumber, user.GSM, false);
+                addRow(Res.Email, user.email, false);
+
+                if (about != null)
+                {
+                    addRow(Res.WhoAmI, about.Info, false);
+                    // The text "null" marks a profile without a picture; the default icon stays.
+                    if (about.Image != null && about.Image.Length > 0 && !about.Image.Equals("null"))
+                    {
+                        setImage(about.Image);
+                    }
+                }
+
+                if (socialNetwork != null)
+                {
+                    addRow(Res.SocialNetWork1, socialNetwork.SocialNetwork_1, true);
+                    addRow(Res.SocialNetWork2, socialNetwork.SocialNetwork_2, true);
+                    addRow(Res.SocialNetWork3, socialNetwork.SocialNetwork_3, true);
+                    addRow(Res.SocialNetWork4, socialNetwork.SocialNetwork_4, true);
+                    addRow(Res.SocialNetWork5, socialNetwork.SocialNetwork_5, true);
+                    addRow(Res.WebPage, socialNetwork.WebPage, true);
+                }
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Adds a title and its text; blank texts add nothing. A link opens in the browser when
+        /// tapped.
+        /// </summary>
+        void addRow(string title, string text, bool isLink)
+        {
+            if (text == null || text.Trim().Length == 0)
+                return;
+
+            stack1.Children.Add(new FirstLetterColorfulBoldLabel(title));
+            ValvolioTextLabel label = new ValvolioTextLabel() { Text = text };
+            if (isLink)
+            {
+                label.GestureRecognizers.Add(Methods.General.getTapGestureRecoginerOpenBrowser(text));
+            }
+            stack1.Children.Add(label);
+        }
+
+        /// <summary>
+        /// The picture is read from the local copy, or fetched from the server and kept when there
+        /// is none yet.
+        /// </summary>
+        async void setImage(string fileMd5Name)
+        {
+            try
+            {
+                if (await FileManager.fileExists("BigImage", fileMd5Name))
+                {
+                    image1.Source = Methods.General.getPahtBigImage(fileMd5Name);
+                }
+                else
+                {
+                    image1.Source = await FileManager.saveFileFromUrl("http://" + Helpers.Settings.ServerAddress + "/app/Images/Thumbnails/" + fileMd5Name, "BigImage");
+                }
+            }
+            catch { }
+        }
+
+        private async void button1_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                // ProfilEdit closes itself and then shows a new MyProfil with the saved values.
+                await Navigation.PushModalAsync(new ProfilEdit());
+            }
+            catch { }
+        }
+
+        private async void button2_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                await Navigation.PushModalAsync(new ChangePassword());
+            }
+            catch { }
+        }
+    }
+}
