@@ -313,6 +313,34 @@ namespace Android.App
     public class Notification
     {
         public PendingIntent ContentIntent;
+
+        internal string ContentText;
+
+        public class Builder
+        {
+            readonly Notification notification = new Notification();
+
+            public Builder(Context context)
+            {
+            }
+
+            public Builder SetContentText(string text)
+            {
+                notification.ContentText = text;
+                return this;
+            }
+
+            public Builder SetContentIntent(PendingIntent intent)
+            {
+                notification.ContentIntent = intent;
+                return this;
+            }
+
+            public Notification Build()
+            {
+                return notification;
+            }
+        }
     }
 
     /// <summary>The device's notification shade: it keeps what is posted until it is cancelled.</summary>
@@ -327,10 +355,12 @@ namespace Android.App
             get { lock (posted) return posted.Values.ToList(); }
         }
 
+        /// <summary>Posts the notification in the place of the one with that id, and shows it on the console.</summary>
         public void Notify(int id, Notification notification)
         {
             lock (posted)
                 posted[id] = notification;
+            Console.Out.WriteLine("notification: " + notification.ContentText);
         }
 
         public void CancelAll()

@@ -268,6 +268,7 @@ namespace Xamarin.Forms.Platform.Android
             public List<string> Texts = new List<string>();
             public Func<string, bool> Tap = text => false;
             public Cell Cell;
+            public InputView Input;
         }
 
         static List<Item> items(Element root)
@@ -287,7 +288,7 @@ namespace Xamarin.Forms.Platform.Android
                     {
                         var text = labelText(label);
                         if (!string.IsNullOrEmpty(text))
-                            list.Add(new Item { Line = text, Texts = { text }, Tap = t => tapAncestor(label, root) });
+                            list.Add(new Item { Line = text, Texts = { text }, Tap = t => toggleBeside(label) || tapAncestor(label, root) });
                         return;
                     }
                 case Button button:
@@ -297,7 +298,7 @@ namespace Xamarin.Forms.Platform.Android
                     {
                         var text = input is Entry entry && entry.IsPassword ? new string('*', (input.Text ?? "").Length) : input.Text;
                         var kind = input is Editor ? "editor" : input is SearchBar ? "search" : "entry";
-                        list.Add(new Item { Line = kind + name(input) + ": " + (string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(input.Placeholder) ? "(" + input.Placeholder + ")" : text) });
+                        list.Add(new Item { Line = kind + name(input) + ": " + (string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(input.Placeholder) ? "(" + input.Placeholder + ")" : text), Input = input });
                         return;
                     }
                 case Switch toggle:
@@ -323,6 +324,24 @@ namespace Xamarin.Forms.Platform.Android
                         foreach (var line in htmlLines(html.Html))
                             list.Add(new Item { Line = line });
                     return;
+                case Image image:
+                    // A picture from a file on the device shows as its file name.
+                    if (image.Source is FileImageSource file && System.IO.File.Exists(file.File))
+                    {
+                        var line = "image: " + System.IO.Path.GetFileName(file.File);
+                        list.Add(new Item { Line = line, Texts = { line }, Tap = t => tapAncestor(image, root) });
+                    }
+                    // An icon with a tap gesture shows no text: it is printed and tapped by its file name.
+                    else if (image.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && image.Source is FileImageSource icon)
+                        list.Add(new Item { Line = "[image " + System.IO.Path.GetFileName(icon.File) + "]", Texts = { System.IO.Path.GetFileName(icon.File) }, Tap = t => tapAncestor(image, root) });
+                    return;
+                case View video when video.GetType().FullName == "Rox.Xamarin.Video.Portable.VideoView":
+                    {
+                        // The video library's view: the address it plays from, and whether it plays.
+                        dynamic player = video;
+                        list.Add(new Item { Line = "video: " + player.Source + (player.IsPlaying ? " (playing)" : "") });
+                        return;
+                    }
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 walk(child, root, list);
@@ -394,7 +413,8 @@ namespace Xamarin.Forms.Platform.Android
             }
             item.Line = "- " + string.Join(" | ", inner.Select(i => i.Line));
             item.Texts.AddRange(inner.SelectMany(i => i.Texts));
-            item.Texts.Add(item.Line.Substring(2));
+            // The whole row answers to its text as read, without an indent (e.g. a sub-category's).
+            item.Texts.Add(item.Line.Substring(2).Trim());
             item.Tap = text =>
             {
                 if (inner.Any(i => i.Texts.Contains(text) && i.Tap(text)))
@@ -410,6 +430,16 @@ namespace Xamarin.Forms.Platform.Android
             return item;
         }
 
+        /// <summary>A switch built without a name is reached through the label in its grid row: a tap on the label toggles it.</summary>
+        static bool toggleBeside(Label label)
+        {
+            var toggle = (label.Parent as Grid)?.Children.OfType<Switch>().FirstOrDefault(s => Grid.GetRow(s) == Grid.GetRow(label));
+            if (toggle == null || !toggle.IsEnabled)
+                return false;
+            toggle.IsToggled = !toggle.IsToggled;
+            return true;
+        }
+
         static bool click(Button button)
         {
             if (!button.IsEnabled)
@@ -417,6 +447,8 @@ namespace Xamarin.Forms.Platform.Android
             ((IButtonController)button).SendClicked();
             return true;
         }
+
+        static readonly ConditionalWeakTable<TapGestureRecognizer, StrongBox<DateTime>> lastTaps = new ConditionalWeakTable<TapGestureRecognizer, StrongBox<DateTime>>();
 
         /// <summary>Taps the nearest view from the label up to the root that has a tap gesture recognizer.</summary>
         static bool tapAncestor(Element element, Element root)
@@ -428,7 +460,12 @@ namespace Xamarin.Forms.Platform.Android
                     var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
                     if (tap != null)
                     {
-                        tap.SendTapped(view);
+                        // A double-tap recognizer fires on the second of two taps within half a second.
+                        var last = lastTaps.GetOrCreateValue(tap);
+                        bool fire = tap.NumberOfTapsRequired < 2 || DateTime.UtcNow - last.Value < TimeSpan.FromMilliseconds(500);
+                        last.Value = fire ? DateTime.MinValue : DateTime.UtcNow;
+                        if (fire)
+                            tap.SendTapped(view);
                         return true;
                     }
                 }
@@ -466,12 +503,12 @@ namespace Xamarin.Forms.Platform.Android
             return notFound(text);
         }
 
-        /// <summary>Types into the entry or editor with that x:Name (a picker selects the item with that text).</summary>
+        /// <summary>Types into the entry or editor with that x:Name; one built without a name by the word the screen shows for it ("entry", "editor", "search"). A picker selects the item with that text.</summary>
         public bool Type(string name, string text)
         {
             foreach (var root in new[] { showing().Last(), menu }.Where(r => r != null))
             {
-                var found = NameScope.GetNameScope(root)?.FindByName(name);
+                var found = NameScope.GetNameScope(root)?.FindByName(name) ?? items(root).FirstOrDefault(i => i.Input != null && i.Line.StartsWith(name + ": "))?.Input;
                 if (found is InputView input)
                 {
                     input.Text = text;

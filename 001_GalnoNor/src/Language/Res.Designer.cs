@@ -456,6 +456,12 @@ namespace GalnoNor.Language {
             }
         }
 
+        internal static string ProgramLicenseAgreementText {
+            get {
+                return ResourceManager.GetString("ProgramLicenseAgreementText");
+            }
+        }
+
         internal static string Recourses {
             get {
                 return ResourceManager.GetString("Recourses");

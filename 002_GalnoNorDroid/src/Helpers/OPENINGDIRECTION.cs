@@ -6,11 +6,11 @@ namespace GalnoNor.Droid.Helpers
     /// </summary>
     public enum OPENINGDIRECTION
     {
-        /// <summary>New content: the announcements (OpeningDirectionType.MainPage).</summary>
+        /// <summary>The announcements of Home (OpeningDirectionType.MainPage).</summary>
         CAM = 0,
-        /// <summary>A new membership application: the applications (OpeningDirectionType.Recourse).</summary>
+        /// <summary>The applications (OpeningDirectionType.Recourse).</summary>
         MYPOSTS = 1,
-        /// <summary>A new message: the chats (OpeningDirectionType.Message).</summary>
+        /// <summary>The chats, or a member's chat (OpeningDirectionType.Message).</summary>
         NOTIFICATIONS = 2
     }
 }

@@ -12,7 +12,8 @@ namespace Launcher
     {
         /// <summary>
         /// Arguments Key=Value go into the app's preferences before it starts. Then each line read is
-        /// a touch: "tap TEXT", "type NAME TEXT", "back" or "quit".
+        /// a touch: "tap TEXT", "type NAME TEXT", "back", "home" (the app to the background),
+        /// "notification" (a tap on the last notification in the shade) or "quit".
         /// </summary>
         static int Main(string[] args)
         {
@@ -46,8 +47,15 @@ namespace Launcher
                 }
                 else if (line == "back")
                     launcher.Back();
+                else if (line == "home")
+                    launcher.Background();
+                else if (line == "notification")
+                {
+                    if (Android.App.Launcher.Notifications.Count > 0)
+                        launcher.Open(Android.App.Launcher.Notifications.Last());
+                }
                 else if (line.Length > 0)
-                    Console.Out.WriteLine("commands: tap TEXT | type NAME TEXT | back | quit");
+                    Console.Out.WriteLine("commands: tap TEXT | type NAME TEXT | back | home | notification | quit");
             }
             launcher.Dispose();
         }

@@ -34,9 +34,9 @@ namespace GalnoNor.Views.Helper
 
             DataTemplate selectedDataTemplate = null;
 
-            // For anonymous users, From 0 marks their own message, and a non-zero _Group selects
-            // the template variant that shows the group.
-            if (this.memberLevel == (int)Helpers.MemberLevel.Anonymities)
+            // For the owner, From 0 marks their own message, and a non-zero _Group selects the
+            // template variant that shows the group.
+            if (this.memberLevel == (int)Helpers.MemberLevel.Owner)
             {
                 if (message.From == 0)
                 {

@@ -105,21 +105,21 @@ namespace GalnoNor.Views.Pages
 				                  "</style></head>";
 
 				// The placeholders are string.Format slots: {0} video address, {1} category name,
-				// {2} date, {3} text; a literal brace added here would need doubling.
+				// {2} date, {3} text, {4} title; a literal brace added here would need doubling.
 				string htmlBody = "<body>" +
 				                  "<div><iframe class='videoClass' src='{0}' frameborder='0' allowfullscreen></iframe></div>" +
 								  "<div class='topCategoryAndDatetimePanelClass'>" +
 				                  "<div class='categoryPanelClass'>{1}</div>" +
 								  "<div class='dateTimePanelClass'>{2}</div>" +
 								  "</div>" +
-								  "<div class='titlePanelClass'>Esto es sin lugar</div>" +
+								  "<div class='titlePanelClass'>{4}</div>" +
 								  "<div class='descriptionPanelClass'>{3}</div>" +
 								  "</body></html>";
 
 				// Each value is HTML-encoded before insertion, so quotes in the video address
 				// cannot end the src attribute. The date pattern yields text such as "05 March,
 				// Tuesday, 14.30", in the current culture.
-				source.Html = htmlHead + htmlMiddle + htmlStyle + string.Format (htmlBody, WebUtility.HtmlEncode (an.Video), WebUtility.HtmlEncode (convertCategoryNameToCategoryId (an._Category)), WebUtility.HtmlEncode (an.PublishingTime.ToString ("dd MMMM, dddd, HH.mm")), WebUtility.HtmlEncode (an.Text));
+				source.Html = htmlHead + htmlMiddle + htmlStyle + string.Format (htmlBody, WebUtility.HtmlEncode (an.Video), WebUtility.HtmlEncode (convertCategoryNameToCategoryId (an._Category)), WebUtility.HtmlEncode (an.PublishingTime.ToString ("dd MMMM, dddd, HH.mm")), WebUtility.HtmlEncode (an.Text), WebUtility.HtmlEncode (an.Title));
 				webView1.Source = source;
 			} catch (Exception err) {
 			}

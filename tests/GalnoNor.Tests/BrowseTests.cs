@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using GalnoNor.NewControls;
+using GalnoNor.Views.Pages;
+using Xamarin.Forms;
+using Xunit;
+using Announcement = GalnoNor.Core.Announcement;
+
+namespace GalnoNor.Tests
+{
+    public class BrowseTests
+    {
+        static string date(int day) => new DateTime(2024, 5, day, 9, 0, 0).ToString("dd MMMM, dddd, HH.mm");
+
+        [Fact]
+        public void AGuestOpensACategoryAndAnAnnouncementWithItsPictureAndZoomsIt()
+        {
+            using (var phone = new AppHarness())
+            {
+                phone.Tap("news");
+                var screen = phone.App.WaitFor(s => s.Contains("== news ==") && s.Contains("Welcome"), AppHarness.Timeout);
+                Assert.Contains("Season video", screen);
+                Assert.DoesNotContain("Summer concert", screen);
+                Assert.DoesNotContain("No content.", screen);
+
+                phone.Tap("Welcome");
+                screen = phone.App.WaitFor(s => s.StartsWith("== Welcome ==\nimage: "), AppHarness.Timeout);
+                Assert.Contains("== Welcome ==\nimage: announcement1.png\nNews\n" + date(1) + "\nWelcome\nOur new season starts this month.", screen);
+
+                phone.Tap("image: announcement1.png");
+                phone.Tap("image: announcement1.png");
+                screen = phone.WaitForGone("-- menu --");
+                Assert.Contains("image: announcement1.png", screen);
+                Assert.DoesNotContain("Our new season", screen);
+            }
+        }
+
+        [Fact]
+        public async Task TheNextPageIsAskedForWhenTheRowThirdFromTheEndAppears()
+        {
+            using (var phone = new AppHarness())
+            {
+                var postman = GalnoNor.App.Postman();
+                var owner = await postman.sendPackage(new Request(248430593, new Dictionary<string, object> { { "Identity", "5550000013" }, { "Password", Methods.getMd5("owner123") }, { "Bindings", new Dictionary<string, object> { { "OwnerId", 13 } } } }));
+                var offers = Enumerable.Range(1, 12).Select(i => new Dictionary<string, object> { { "_Category", 4 }, { "Title", "Offer " + i } }).ToList();
+                Assert.Equal(12, (await postman.sendPackage(new Request(248414466, new Dictionary<string, object> { { "SessionKey", (string)owner.Container["SessionKey"] }, { "Bindings", offers } }))).AffectedRows);
+
+                BaseListView list = null;
+                phone.App.Run(() => list = ((ListViewAndActivityIndicator)new Category("offers", 4).Content).simpleListViewAndActivityIndicator.listView);
+                Func<int> count = () => { int n = 0; phone.App.Run(() => n = ((ICollection<Announcement>)list.ItemsSource).Count); return n; };
+                Assert.True(SpinWait.SpinUntil(() => count() == 10, AppHarness.Timeout));
+
+                bool asked = false;
+                Action<int> appear = i => phone.App.Run(() =>
+                {
+                    ((IListViewController)list).SendCellAppearing(((ITemplatedItemsView<Cell>)list).TemplatedItems[i]);
+                    asked = list.IsPost;
+                });
+                appear(9);
+                appear(8);
+                Assert.False(asked);
+                appear(7);
+                Assert.True(asked);
+                Assert.True(SpinWait.SpinUntil(() => count() == 12, AppHarness.Timeout));
+            }
+        }
+
+        [Fact]
+        public void AnAnnouncementsVideoChoosesItsDetailPage()
+        {
+            using (var phone = new AppHarness())
+            {
+                phone.WaitFor("Season video");
+                phone.Tap("Season video");
+                var screen = phone.WaitFor("video: ");
+                Assert.Contains("video: http://127.0.0.1:" + phone.Server.Port + "/media/Videos/season.mp4 (playing)\nNews\n" + date(2) + "\nSeason video\nWatch the season opening.", screen);
+
+                phone.App.Back();
+                phone.WaitFor("== Home ==");
+                phone.Tap("Summer concert");
+                screen = phone.WaitFor("[frame: ");
+                Assert.Contains("[frame: https://video.example.com/embed/1]\nEvents\n" + date(3) + "\nSummer concert\nThe summer concert is on 1 July.", screen);
+            }
+        }
+
+        [Fact]
+        public void ACategoryWithoutAnnouncementsShowsNoContent()
+        {
+            using (var phone = new AppHarness())
+            {
+                var screen = phone.Open("concerts", "No content.");
+                Assert.Contains("== concerts ==", screen);
+                Assert.DoesNotContain("\n- ", screen);
+            }
+        }
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using GalnoNor.Core;
+using GalnoNor.NewControls;
+using Xunit;
+
+namespace GalnoNor.Tests
+{
+    public class ChatTests
+    {
+        /// <summary>Signs in and opens "messages": the member's chat with the company, or the owner's inbox.</summary>
+        static string OpenMessages(AppHarness phone, string number, string password, string shown)
+        {
+            phone.SignIn(number, password);
+            phone.WaitFor("messages");
+            return phone.Open("messages", shown);
+        }
+
+        static string Send(AppHarness phone, string text)
+        {
+            phone.Type("textBox1", text);
+            phone.Tap("sendicon.png");
+            return phone.WaitFor("- " + text + " |");
+        }
+
+        /// <summary>The stored message with that text: (_Group, From, To, Status).</summary>
+        static (int, int, int, string) Stored(AppHarness phone, string text)
+        {
+            var row = phone.Server.Rows("Simple_Message").Single(r => (string)r["Text"] == text);
+            return ((int)row["_Group"], (int)row["From"], (int)row["To"], (string)row["Status"]);
+        }
+
+        [Fact]
+        public void AMembersMessageComesBackAtTheNextPollAndIsInTheOwnersInbox()
+        {
+            using (var phone = new AppHarness())
+            {
+                Assert.Matches(@"- Hello, when is the next event\? \|[^\n]*\n- Next Saturday at noon\. \|",
+                    OpenMessages(phone, "5550000014", "member123", "- Next Saturday at noon."));
+                Assert.Matches(@"- Next Saturday at noon\. \|[^\n]*\n- Is there parking\? \|", Send(phone, "Is there parking?"));
+                Assert.Equal((0, 14, 0, "Pending"), Stored(phone, "Is there parking?"));
+
+                phone.App.Dispose();
+                using (var owner = new AppHarness(phone.Server))
+                    Assert.Matches(@"- Volunteers \| Group\n- (image: member.png \| )?Deniz Member \| [^\n]* \| Is there parking\?\n",
+                        OpenMessages(owner, "5550000013", "owner123", "Is there parking?"));
+            }
+        }
+
+        [Fact]
+        public void TheOwnerOpensAMembersChatFromTheInboxAndAnswers()
+        {
+            using (var owner = new AppHarness())
+            {
+                OpenMessages(owner, "5550000013", "owner123", "Deniz Member");
+                owner.Tap("Deniz Member");
+                owner.WaitFor("- Next Saturday at noon. |");
+                Assert.Contains("entry textBox1: (Type a message)", Send(owner, "Yes, behind the hall."));
+                Assert.Equal((0, 0, 14, "Pending"), Stored(owner, "Yes, behind the hall."));
+            }
+        }
+
+        [Fact]
+        public void TheOwnersGroupMessageIsAppendedAndListedInItsGroup()
+        {
+            using (var owner = new AppHarness())
+            {
+                OpenMessages(owner, "5550000013", "owner123", "Volunteers");
+                owner.Tap("Volunteers");
+                owner.WaitFor("entry textBox1");
+                Assert.Contains("entry textBox1: (Type a message)", Send(owner, "Meeting moved to 6pm."));
+                Assert.Equal((1, 0, 0, "Readed"), Stored(owner, "Meeting moved to 6pm."));
+
+                owner.App.Back();
+                owner.WaitFor("== Chats ==");
+                owner.Tap("Volunteers");
+                owner.WaitFor("- Meeting moved to 6pm. |");
+            }
+        }
+
+        [Fact]
+        public async Task TheCompanysAnswerReachesTheOpenChatAtTheNextPollAndOnlyReceivedMessagesAreMarkedRead()
+        {
+            using (var phone = new AppHarness())
+            {
+                OpenMessages(phone, "5550000014", "member123", "- Next Saturday at noon.");
+                phone.App.WaitFor(_ => Stored(phone, "Next Saturday at noon.").Item4 == "Readed", AppHarness.Timeout);
+                Send(phone, "Is there parking?");
+
+                // The company answers from its own phone while the member's page stays open.
+                var postman = GalnoNor.App.Postman();
+                var login = await postman.loginPaketiGönder(new Request(248430593, new Dictionary<string, object> { { "Identity", "5550000013" }, { "Password", Methods.getMd5("owner123") } }));
+                await postman.sendPackage(new Request(248414475, new Dictionary<string, object> { { "SessionKey", (string)login.Container["SessionKey"] },
+                    { "Bindings", new Simple_Message { _Owner = 13, To = 14, Status = "Pending", Text = "Yes, behind the hall.", SendTime = DateTime.Now, ReadTime = DateTime.Now } } }));
+
+                Assert.Single(Regex.Matches(phone.WaitFor("- Yes, behind the hall. |"), "Is there parking"));
+                phone.App.WaitFor(_ => Stored(phone, "Yes, behind the hall.").Item4 == "Readed", AppHarness.Timeout);
+                Assert.Equal("Pending", Stored(phone, "Is there parking?").Item4);
+            }
+        }
+
+        [Fact]
+        public void ABlankEntrySendsNothing()
+        {
+            using (var phone = new AppHarness())
+            {
+                OpenMessages(phone, "5550000014", "member123", "- Next Saturday at noon.");
+                phone.Type("textBox1", "   ");
+                phone.Tap("sendicon.png");
+                Send(phone, "Is there parking?");
+                Assert.Equal(new[] { "Hello, when is the next event?", "Next Saturday at noon.", "Is there parking?" },
+                    phone.Server.Rows("Simple_Message").Select(r => (string)r["Text"]));
+            }
+        }
+    }
+}
