@@ -120,19 +120,6 @@ namespace GalnoNor.Tests
         }
 
         [Fact]
-        public void AMemberChangesThePassword()
-        {
-            using (var phone = new AppHarness())
-            {
-                openChangePassword(phone);
-                sendPasswords(phone, "member123", "newpass1", "newpass1");
-                var screen = phone.WaitFor("Password updated.");
-                Assert.Contains("== My profile ==", screen);
-                Assert.Equal(NewPasswordMd5, memberPassword(phone));
-            }
-        }
-
-        [Fact]
         public void AWrongCurrentPasswordEmptyFieldsOrAMismatchChangeNothing()
         {
             using (var phone = new AppHarness())
@@ -153,13 +140,14 @@ namespace GalnoNor.Tests
         }
 
         [Fact]
-        public void AfterAPasswordChangeTheNextStartAndAHandSignInUseTheNewPassword()
+        public void AMemberChangesThePasswordAndTheNextStartAndAHandSignInUseTheNewOne()
         {
             using (var phone = new AppHarness())
             {
                 openChangePassword(phone);
                 sendPasswords(phone, "member123", "newpass1", "newpass1");
-                phone.WaitFor("Password updated.");
+                Assert.Contains("== My profile ==", phone.WaitFor("Password updated."));
+                Assert.Equal(NewPasswordMd5, memberPassword(phone));
                 var session = Helpers.Settings.SessionKey;
 
                 phone.App.Dispose();

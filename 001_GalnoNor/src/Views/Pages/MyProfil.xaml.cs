@@ -27,65 +27,71 @@ namespace GalnoNor.Views.Pages
                 SocialNetwork socialNetwork = App.vt.getSocialNetwork();
 
                 label1.NewText = user.Name;
-                addRow(Res.PhoneNumber, user.GSM, false);
-                addRow(Res.Email, user.email, false);
+                addRow(stack1, Res.PhoneNumber, user.GSM, false);
+                addRow(stack1, Res.Email, user.email, false);
 
                 if (about != null)
                 {
-                    addRow(Res.WhoAmI, about.Info, false);
-                    // The text "null" marks a profile without a picture; the default icon stays.
-                    if (about.Image != null && about.Image.Length > 0 && !about.Image.Equals("null"))
-                    {
-                        setImage(about.Image);
-                    }
+                    addRow(stack1, Res.WhoAmI, about.Info, false);
+                    setImage(image1, about.Image);
                 }
 
                 if (socialNetwork != null)
                 {
-                    addRow(Res.SocialNetWork1, socialNetwork.SocialNetwork_1, true);
-                    addRow(Res.SocialNetWork2, socialNetwork.SocialNetwork_2, true);
-                    addRow(Res.SocialNetWork3, socialNetwork.SocialNetwork_3, true);
-                    addRow(Res.SocialNetWork4, socialNetwork.SocialNetwork_4, true);
-                    addRow(Res.SocialNetWork5, socialNetwork.SocialNetwork_5, true);
-                    addRow(Res.WebPage, socialNetwork.WebPage, true);
+                    addSocialNetworkRows(stack1, socialNetwork);
                 }
             }
             catch { }
         }
 
         /// <summary>
+        /// The five social links and the web page; CustomerAbout shows them the same way.
+        /// </summary>
+        internal static void addSocialNetworkRows(StackLayout stack, SocialNetwork socialNetwork)
+        {
+            addRow(stack, Res.SocialNetWork1, socialNetwork.SocialNetwork_1, true);
+            addRow(stack, Res.SocialNetWork2, socialNetwork.SocialNetwork_2, true);
+            addRow(stack, Res.SocialNetWork3, socialNetwork.SocialNetwork_3, true);
+            addRow(stack, Res.SocialNetWork4, socialNetwork.SocialNetwork_4, true);
+            addRow(stack, Res.SocialNetWork5, socialNetwork.SocialNetwork_5, true);
+            addRow(stack, Res.WebPage, socialNetwork.WebPage, true);
+        }
+
+        /// <summary>
         /// Adds a title and its text; blank texts add nothing. A link opens in the browser when
         /// tapped.
         /// </summary>
-        void addRow(string title, string text, bool isLink)
+        static void addRow(StackLayout stack, string title, string text, bool isLink)
         {
             if (text == null || text.Trim().Length == 0)
                 return;
 
-            stack1.Children.Add(new FirstLetterColorfulBoldLabel(title));
+            stack.Children.Add(new FirstLetterColorfulBoldLabel(title));
             ValvolioTextLabel label = new ValvolioTextLabel() { Text = text };
             if (isLink)
             {
                 label.GestureRecognizers.Add(Methods.General.getTapGestureRecoginerOpenBrowser(text));
             }
-            stack1.Children.Add(label);
+            stack.Children.Add(label);
         }
 
         /// <summary>
         /// The picture is read from the local copy, or fetched from the server and kept when there
-        /// is none yet.
+        /// is none yet. The text "null" marks no picture; the image keeps its default.
         /// </summary>
-        async void setImage(string fileMd5Name)
+        internal static async void setImage(Image image, string fileMd5Name)
         {
             try
             {
+                if (fileMd5Name == null || fileMd5Name.Length == 0 || fileMd5Name.Equals("null"))
+                    return;
                 if (await FileManager.fileExists("BigImage", fileMd5Name))
                 {
-                    image1.Source = Methods.General.getPahtBigImage(fileMd5Name);
+                    image.Source = Methods.General.getPahtBigImage(fileMd5Name);
                 }
                 else
                 {
-                    image1.Source = await FileManager.saveFileFromUrl("http://" + Helpers.Settings.ServerAddress + "/app/Images/Thumbnails/" + fileMd5Name, "BigImage");
+                    image.Source = await FileManager.saveFileFromUrl("http://" + Helpers.Settings.ServerAddress + "/app/Images/Thumbnails/" + fileMd5Name, "BigImage");
                 }
             }
             catch { }
