@@ -115,5 +115,17 @@ namespace GalnoNor.Tests
                     phone.Server.Rows("Simple_Message").Select(r => (string)r["Text"]));
             }
         }
+
+        [Fact]
+        public void MessageTimesShowInPhoneTimeWhenThePhoneClockIsBehindTheServers()
+        {
+            using (var phone = new AppHarness())
+            {
+                phone.SignIn("5550000014", "member123");
+                phone.WaitFor("messages");
+                phone.App.Run(() => App.vt.addServerInfo(new Models.ServerInfo { ServerTime = DateTime.Now.AddHours(2), ServerTimeDiff = TimeSpan.FromHours(-2) }));
+                Assert.Contains("- Hello, when is the next event? | 05 May, 08.00", phone.Open("messages", "- Next Saturday at noon."));
+            }
+        }
     }
 }

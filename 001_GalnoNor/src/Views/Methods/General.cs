@@ -62,7 +62,7 @@ namespace GalnoNor.Views.Methods
             if (App.vt.getServerInfo().ServerTimeDiff > TimeSpan.Zero)
                 return getPhoneDate().Add(-App.vt.getServerInfo().ServerTimeDiff);
             else
-                return getPhoneDate().Add(App.vt.getServerInfo().ServerTimeDiff);
+                return getPhoneDate().Add(-App.vt.getServerInfo().ServerTimeDiff);
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace GalnoNor.Views.Methods
             if (App.vt.getServerInfo().ServerTimeDiff > TimeSpan.Zero)
                 return dateTime.Add(App.vt.getServerInfo().ServerTimeDiff);
             else
-                return dateTime.Add(-App.vt.getServerInfo().ServerTimeDiff);
+                return dateTime.Add(App.vt.getServerInfo().ServerTimeDiff);
         }
 
         /// <summary>
