@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using GalnoNor.Data;
-using GalnoNor.Helpers;
 using GalnoNor.Views.Controls.Pages;
 using GalnoNor.Views.Pages;
 using Xamarin.Forms;
@@ -26,14 +24,9 @@ namespace GalnoNor
         public static Models.User user => vt.getUser();
 
         /// <summary>
-        /// The API script on the server named by Settings.ServerAddress.
+        /// The API script on the server named by Settings.ServerAddress, as sign-in uses it.
         /// </summary>
-        public static NewControls.ServerInfo si => new NewControls.ServerInfo
-        {
-            ExtraKeys = new List<KeyValuePair<string, string>>(),
-            APP_SERVER_SCRIPT_PAHT = "http://" + Settings.ServerAddress + "/galtatra/Mobile/__main.php",
-            POST_METHOD_JSON_PACK = "galtatra_jpck"
-        };
+        public static NewControls.ServerInfo si => Login.initServerInfo();
 
         public static ValvolioMasterDetailPage valvolioMDPage;
 

@@ -226,7 +226,7 @@ namespace GalnoNor.Views.Pages {
             return new Request(248430595, content);
         }
 
-        private static NewControls.ServerInfo initServerInfo() {
+        internal static NewControls.ServerInfo initServerInfo() {
             NewControls.ServerInfo info = new NewControls.ServerInfo();
             try {
                 info.ExtraKeys = new List<KeyValuePair<string, string>>();
