@@ -523,6 +523,25 @@ namespace Xamarin.Forms.Platform.Android
             return notFound(name);
         }
 
+        /// <summary>A pull down on the list shown: the first one with pull-to-refresh enabled starts its refresh.</summary>
+        public bool Refresh()
+        {
+            var list = lists(showing().Last()).FirstOrDefault(l => l.IsPullToRefreshEnabled);
+            if (list == null)
+                return notFound("list to refresh");
+            list.BeginRefresh();
+            return true;
+        }
+
+        static IEnumerable<ListView> lists(Element element)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return Enumerable.Empty<ListView>();
+            if (element is ListView list)
+                return new[] { list };
+            return ((IElementController)element).LogicalChildren.ToList().SelectMany(lists);
+        }
+
         /// <summary>The back key: closes a dialog, else the top modal page, else goes back in the page shown; at the root nothing happens.</summary>
         public void Back()
         {

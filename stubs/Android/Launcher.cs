@@ -117,6 +117,13 @@ namespace Android.App
             return found;
         }
 
+        public bool Refresh()
+        {
+            bool found = false;
+            Run(() => found = screen().Refresh());
+            return found;
+        }
+
         public void Back()
         {
             Run(() => screen().Back());

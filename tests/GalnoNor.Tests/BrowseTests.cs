@@ -38,15 +38,39 @@ namespace GalnoNor.Tests
             }
         }
 
+        /// <summary>The owner adds announcements "Offer from" to "Offer to" in Offers through the API.</summary>
+        static async Task addOffers(int from, int to)
+        {
+            var postman = GalnoNor.App.Postman();
+            var owner = await postman.sendPackage(new Request(248430593, new Dictionary<string, object> { { "Identity", "5550000013" }, { "Password", Methods.getMd5("owner123") }, { "Bindings", new Dictionary<string, object> { { "OwnerId", 13 } } } }));
+            var offers = Enumerable.Range(from, to - from + 1).Select(i => new Dictionary<string, object> { { "_Category", 4 }, { "Title", "Offer " + i } }).ToList();
+            Assert.Equal(offers.Count, (await postman.sendPackage(new Request(248414466, new Dictionary<string, object> { { "SessionKey", (string)owner.Container["SessionKey"] }, { "Bindings", offers } }))).AffectedRows);
+        }
+
+        static int offerRows(string screen) => screen.Split('\n').Count(line => line.StartsWith("- ") && line.Contains("Offer "));
+
+        [Fact]
+        public async Task APullDownReloadsTheListAndItStillPagesToTheEnd()
+        {
+            using (var phone = new AppHarness())
+            {
+                await addOffers(1, 12);
+                phone.Tap("offers");
+                phone.App.WaitFor(s => offerRows(s) == 12, AppHarness.Timeout);
+
+                await addOffers(13, 13);
+                Assert.True(phone.App.Refresh());
+                var screen = phone.App.WaitFor(s => s.Contains("Offer 13") && offerRows(s) == 13, AppHarness.Timeout);
+                Assert.Contains("Offer 1\n", screen + "\n");
+            }
+        }
+
         [Fact]
         public async Task TheNextPageIsAskedForWhenTheRowThirdFromTheEndAppears()
         {
             using (var phone = new AppHarness())
             {
-                var postman = GalnoNor.App.Postman();
-                var owner = await postman.sendPackage(new Request(248430593, new Dictionary<string, object> { { "Identity", "5550000013" }, { "Password", Methods.getMd5("owner123") }, { "Bindings", new Dictionary<string, object> { { "OwnerId", 13 } } } }));
-                var offers = Enumerable.Range(1, 12).Select(i => new Dictionary<string, object> { { "_Category", 4 }, { "Title", "Offer " + i } }).ToList();
-                Assert.Equal(12, (await postman.sendPackage(new Request(248414466, new Dictionary<string, object> { { "SessionKey", (string)owner.Container["SessionKey"] }, { "Bindings", offers } }))).AffectedRows);
+                await addOffers(1, 12);
 
                 BaseListView list = null;
                 phone.App.Run(() => list = ((ListViewAndActivityIndicator)new Category("offers", 4).Content).simpleListViewAndActivityIndicator.listView);

@@ -120,7 +120,8 @@ namespace GalnoNor.NewControls
                 this.SetBinding(ListView.IsVisibleProperty, ib);
 
                 // A fresh collection replaces the old one before the first request, so the items
-                // source always points at it.
+                // source always points at it, and paging starts over with it.
+                IsNotLastItemArrive = true;
                 SpecificForProject.newObservableCollection(ref items, ItemType);
                 SpecificForProject.setListViewItemsSourceObservableCollection(items, ItemType, this);
 

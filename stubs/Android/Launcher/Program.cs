@@ -12,7 +12,7 @@ namespace Launcher
     {
         /// <summary>
         /// Arguments Key=Value go into the app's preferences before it starts. Then each line read is
-        /// a touch: "tap TEXT", "type NAME TEXT", "back", "home" (the app to the background),
+        /// a touch: "tap TEXT", "type NAME TEXT", "refresh" (a pull down on the list), "back", "home" (the app to the background),
         /// "notification" (a tap on the last notification in the shade) or "quit".
         /// </summary>
         static int Main(string[] args)
@@ -45,6 +45,8 @@ namespace Launcher
                     int space = rest.IndexOf(' ');
                     launcher.Type(space < 0 ? rest : rest.Substring(0, space), space < 0 ? "" : rest.Substring(space + 1));
                 }
+                else if (line == "refresh")
+                    launcher.Refresh();
                 else if (line == "back")
                     launcher.Back();
                 else if (line == "home")
@@ -55,7 +57,7 @@ namespace Launcher
                         launcher.Open(Android.App.Launcher.Notifications.Last());
                 }
                 else if (line.Length > 0)
-                    Console.Out.WriteLine("commands: tap TEXT | type NAME TEXT | back | home | notification | quit");
+                    Console.Out.WriteLine("commands: tap TEXT | type NAME TEXT | refresh | back | home | notification | quit");
             }
             launcher.Dispose();
         }

@@ -1,12 +1,15 @@
 using GalnoNor.Core;
+using GalnoNor.NewControls;
+using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace GalnoNor.Views.Pages
 {
     /// <summary>
-    /// The company's About text and picture and its social links as sign-in stored them; the
-    /// links open in the browser.
+    /// The company's About text and picture and its social links; the links open in the browser.
+    /// A guest's or the owner's sign-in stored the company's; a member's stored the member's own,
+    /// so a member asks the server for the company's (13).
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CustomerAbout : ContentPage
@@ -14,10 +17,20 @@ namespace GalnoNor.Views.Pages
         public CustomerAbout()
         {
             InitializeComponent();
+            showAsync();
+        }
+
+        private async void showAsync()
+        {
             try
             {
                 About about = App.vt.getAbout();
                 SocialNetwork socialNetwork = App.vt.getSocialNetwork();
+                if (App.vt.getUser().Level > 0)
+                {
+                    about = NewControls.Methods.getItemResponse<About>(await App.Postman().sendPackage(companyRequest(248415245, false)));
+                    socialNetwork = NewControls.Methods.getItemResponse<SocialNetwork>(await App.Postman().sendPackage(companyRequest(248415244, true)));
+                }
 
                 if (about != null)
                 {
@@ -31,6 +44,18 @@ namespace GalnoNor.Views.Pages
                 }
             }
             catch { }
+        }
+
+        private Request companyRequest(int command, bool withMember)
+        {
+            Dictionary<string, object> binding = new Dictionary<string, object>();
+            binding.Add("_Owner", 13);
+            if (withMember)
+                binding.Add("_Member", 13);
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("SessionKey", App.vt.getUser().SessionKey);
+            param.Add("Bindings", binding);
+            return new Request(command, param);
         }
     }
 }
