@@ -140,6 +140,8 @@ namespace Server
                 }
 
                 context.Response.StatusCode = status;
+                // No keep-alive: a request sent on an idle connection as the listener closes it would be lost.
+                context.Response.KeepAlive = false;
                 if (answer != null)
                 {
                     context.Response.ContentType = type;
@@ -315,7 +317,7 @@ namespace Server
             int me = s.Level == -1 ? 0 : s.MemberId;
             IEnumerable<JObject> groups = data["Group"].Where(g => (int)g["_Owner"] == owner && (string)g["Visibility"] == "Visible");
             if (s.Level >= 0)
-                groups = groups.Where(g => data["MemberGroup"].Any(m => (int)m["_Parent"] == (int)g["_Id"] && (int)m["_Member"] == s.MemberId));
+                groups = groups.Where(g => inGroup(s.MemberId, g["_Id"]));
 
             JObject container = new JObject
             {
@@ -455,9 +457,9 @@ namespace Server
         List<JObject> select(Session s, string name, JObject c)
         {
             JObject where = c["Bindings"] as JObject ?? new JObject();
-            IEnumerable<JObject> rows = data[name].Where(r => matches(r, where));
+            IEnumerable<JObject> rows = data[name].Where(r => matches(r, where) || (name == "Simple_Message" && toMembersGroup(r, where)));
             if (name == "Announcement" && s.Level >= 0)
-                rows = rows.Where(r => (int)r["Level"] <= s.Level);
+                rows = rows.Where(r => (int)r["Level"] <= s.Level && ((int?)r["_Group"] == 0 || inGroup(s.MemberId, r["_Group"])));
             string partial = (string)c["PartialName"];
             if (!string.IsNullOrEmpty(partial))
             {
@@ -481,6 +483,22 @@ namespace Server
                 foreach (JObject r in list)
                     r["Name"] = data["Member"].Where(m => (int)m["_Id"] == (int)r["_Member"]).Select(m => m["Name"]).FirstOrDefault() ?? "";
             return page(list, c);
+        }
+
+        bool inGroup(int member, JToken group)
+        {
+            return data["MemberGroup"].Any(m => same(m["_Parent"], group) && (int)m["_Member"] == member);
+        }
+
+        /// <summary>A member's conversation with the company (From [m,0], To [0,m], no _Group asked) also holds the messages to m's groups.</summary>
+        bool toMembersGroup(JObject row, JObject where)
+        {
+            if (!(where["From"] is JArray from) || !(where["To"] is JArray) || (int)row["_Group"] == 0)
+                return false;
+            JObject rest = (JObject)where.DeepClone();
+            rest.Remove("From");
+            rest.Remove("To");
+            return matches(row, rest) && inGroup(from.Values<int>().Max(), row["_Group"]);
         }
 
         static List<JObject> page(List<JObject> rows, JObject c)

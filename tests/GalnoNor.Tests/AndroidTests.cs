@@ -65,9 +65,7 @@ namespace GalnoNor.Tests
                 phone.WaitFor("== Home ==");
                 phone.App.Background();
 
-                var owner = App.Postman().loginPaketiGönder(Login.SingInPackage("5550000013", Methods.getMd5("owner123"))).Result;
-                var message = new { _Owner = 13, _Group = 0, From = 0, To = 14, Status = "Pending", Text = "See you on Saturday", SendTime = DateTime.Now, ReadTime = DateTime.Now };
-                App.Postman().sendPackage(new Request(248414475, new Dictionary<string, object> { { "SessionKey", (string)owner.Container["SessionKey"] }, { "Bindings", message } })).Wait();
+                AppHarness.OwnerSends(248414475, new { _Owner = 13, _Group = 0, From = 0, To = 14, Status = "Pending", Text = "See you on Saturday", SendTime = DateTime.Now, ReadTime = DateTime.Now }).Wait();
 
                 Assert.True(SpinWait.SpinUntil(() => Launcher.Notifications.Count > 0, AppHarness.Timeout));
                 phone.App.Open(Assert.Single(Launcher.Notifications));

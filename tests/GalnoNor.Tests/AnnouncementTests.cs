@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -91,6 +92,19 @@ namespace GalnoNor.Tests
                 phone.Tap("Gönder");
                 Assert.Contains("You must fill in all fields.", phone.WaitFor("-- dialog:"));
                 Assert.Equal(4, phone.Server.Rows("Announcement").Count);
+            }
+        }
+
+        [Fact]
+        public async Task AGroupsAnnouncementIsListedOnlyToThatGroupsMembers()
+        {
+            using (var phone = new AppHarness())
+            {
+                foreach (var (group, title) in new[] { (1, "Volunteers day"), (2, "Choir rehearsal") })
+                    await AppHarness.OwnerSends(248414466, new Dictionary<string, object> { { "_Category", 1 }, { "_Group", group }, { "Title", title } });
+                phone.SignIn("5550000014", "member123");
+                phone.WaitFor("my profile");
+                Assert.DoesNotContain("Choir rehearsal", phone.Open("news", "Volunteers day"));
             }
         }
 

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using GalnoNor.Droid;
+using GalnoNor.NewControls;
 using Server;
 using Xunit;
 
@@ -64,6 +67,14 @@ namespace GalnoNor.Tests
             Type("textBox1", phone);
             Type("textBox2", password);
             Tap("Sign in");
+        }
+
+        /// <summary>The owner sends a request from another phone, through the app's Postman.</summary>
+        public static async Task<Response> OwnerSends(int command, object bindings)
+        {
+            var postman = GalnoNor.App.Postman();
+            var owner = await postman.loginPaketiGönder(GalnoNor.Views.Pages.Login.SingInPackage("5550000013", Methods.getMd5("owner123")));
+            return await postman.sendPackage(new Request(command, new Dictionary<string, object> { { "SessionKey", (string)owner.Container["SessionKey"] }, { "Bindings", bindings } }));
         }
 
         public void Dispose()

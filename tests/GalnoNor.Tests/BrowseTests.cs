@@ -41,10 +41,8 @@ namespace GalnoNor.Tests
         /// <summary>The owner adds announcements "Offer from" to "Offer to" in Offers through the API.</summary>
         static async Task addOffers(int from, int to)
         {
-            var postman = GalnoNor.App.Postman();
-            var owner = await postman.sendPackage(new Request(248430593, new Dictionary<string, object> { { "Identity", "5550000013" }, { "Password", Methods.getMd5("owner123") }, { "Bindings", new Dictionary<string, object> { { "OwnerId", 13 } } } }));
             var offers = Enumerable.Range(from, to - from + 1).Select(i => new Dictionary<string, object> { { "_Category", 4 }, { "Title", "Offer " + i } }).ToList();
-            Assert.Equal(offers.Count, (await postman.sendPackage(new Request(248414466, new Dictionary<string, object> { { "SessionKey", (string)owner.Container["SessionKey"] }, { "Bindings", offers } }))).AffectedRows);
+            Assert.Equal(offers.Count, (await AppHarness.OwnerSends(248414466, offers)).AffectedRows);
         }
 
         static int offerRows(string screen) => screen.Split('\n').Count(line => line.StartsWith("- ") && line.Contains("Offer "));

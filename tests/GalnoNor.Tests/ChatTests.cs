@@ -91,14 +91,31 @@ namespace GalnoNor.Tests
                 Send(phone, "Is there parking?");
 
                 // The company answers from its own phone while the member's page stays open.
-                var postman = GalnoNor.App.Postman();
-                var login = await postman.loginPaketiGönder(new Request(248430593, new Dictionary<string, object> { { "Identity", "5550000013" }, { "Password", Methods.getMd5("owner123") } }));
-                await postman.sendPackage(new Request(248414475, new Dictionary<string, object> { { "SessionKey", (string)login.Container["SessionKey"] },
-                    { "Bindings", new Simple_Message { _Owner = 13, To = 14, Status = "Pending", Text = "Yes, behind the hall.", SendTime = DateTime.Now, ReadTime = DateTime.Now } } }));
+                await AppHarness.OwnerSends(248414475, new Simple_Message { _Owner = 13, To = 14, Status = "Pending", Text = "Yes, behind the hall.", SendTime = DateTime.Now, ReadTime = DateTime.Now });
 
                 Assert.Single(Regex.Matches(phone.WaitFor("- Yes, behind the hall. |"), "Is there parking"));
                 phone.App.WaitFor(_ => Stored(phone, "Yes, behind the hall.").Item4 == "Readed", AppHarness.Timeout);
                 Assert.Equal("Pending", Stored(phone, "Is there parking?").Item4);
+            }
+        }
+
+        [Fact]
+        public async Task AGroupMessageIsInTheChatOfEachMemberOfItsGroupOnly()
+        {
+            using (var phone = new AppHarness())
+            {
+                foreach (var (group, text) in new[] { (1, "Volunteers meet at five."), (2, "Choir sings at seven.") })
+                    await AppHarness.OwnerSends(248414475, new Simple_Message { _Owner = 13, _Group = group, Status = "Readed", Text = text, SendTime = DateTime.Now, ReadTime = DateTime.Now });
+
+                Assert.DoesNotContain("Choir", OpenMessages(phone, "5550000014", "member123", "- Volunteers meet at five. |"));
+
+                phone.App.Dispose();
+                using (var owner = new AppHarness(phone.Server))
+                {
+                    OpenMessages(owner, "5550000013", "owner123", "Deniz Member");
+                    owner.Tap("Deniz Member");
+                    Assert.DoesNotContain("Choir", owner.WaitFor("- Volunteers meet at five. | Volunteers Group |"));
+                }
             }
         }
 
