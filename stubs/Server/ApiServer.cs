@@ -278,6 +278,9 @@ namespace Server
             bool read = cmd == FIND || cmd == LIST;
             if ((read && (id == 2 || id == 3 || id == 4 || id == 12 || id == 13)) || (cmd == NEW && id == 9))
                 return true;
+            // Anyone may count the members with a phone number (an applicant's phone asks whether it was accepted).
+            if (cmd == GET_COUNT && id == 6 && c["Bindings"]?["Password"] == null)
+                return true;
             if (s.Level < 1)
                 return false;
             if (id == 11)

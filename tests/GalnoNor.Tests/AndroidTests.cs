@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.App;
@@ -53,17 +54,16 @@ namespace GalnoNor.Tests
         }
 
         [Fact]
-        public void AMessageToAMemberInTheBackgroundGivesOneNotificationThatOpensTheChat()
+        public void OnlyAMessageThatArrivesInTheBackgroundGivesANotificationAndItOpensTheChat()
         {
             using (var phone = new AppHarness())
             {
                 phone.SignIn("5550000014", "member123");
-                phone.WaitFor("messages");
-                phone.Open("messages", "Next Saturday at noon.");
-                Assert.True(SpinWait.SpinUntil(() => phone.Server.Rows("Simple_Message").All(m => (string)m["Status"] == "Readed"), AppHarness.Timeout));
-                phone.App.Back();
-                phone.WaitFor("== Home ==");
+                phone.WaitFor("messages\n1\n");
                 phone.App.Background();
+                // The service's first look takes the message already counted on the badge as seen.
+                Assert.True(SpinWait.SpinUntil(() => GalnoNor.Helpers.Settings.OldTotalNewMessageCountForMember == 1, AppHarness.Timeout));
+                Assert.Empty(Launcher.Notifications);
 
                 AppHarness.OwnerSends(248414475, new { _Owner = 13, _Group = 0, From = 0, To = 14, Status = "Pending", Text = "See you on Saturday", SendTime = DateTime.Now, ReadTime = DateTime.Now }).Wait();
 
@@ -71,6 +71,35 @@ namespace GalnoNor.Tests
                 phone.App.Open(Assert.Single(Launcher.Notifications));
                 phone.WaitFor("See you on Saturday");
                 Assert.Empty(Launcher.Notifications);
+            }
+        }
+
+        [Fact]
+        public void AGuestHearsOnceTheOwnerHasAcceptedTheApplicationAndNothingBefore()
+        {
+            using (var phone = new AppHarness())
+            {
+                AccountTests.Apply(phone, "Ali Veli", "ali@example.com", "5551234567", "secret1", "secret1");
+                phone.Tap("Register");
+                phone.WaitFor("Subscription request sent.");
+                phone.Tap("OK");
+                phone.App.Background();
+                Assert.True(SpinWait.SpinUntil(() => GalnoNor.Helpers.Settings.TotalAnnouncementCountForAnonim > 0, AppHarness.Timeout));
+                Assert.Empty(Launcher.Notifications);
+
+                var console = Console.Out;
+                var shade = new StringWriter();
+                Console.SetOut(shade);
+                try
+                {
+                    AppHarness.OwnerSends(248414470, new { _Owner = 13, GSM = "5551234567", Level = 1, Name = "Ali Veli", Password = Methods.getMd5("secret1") }).Wait();
+                    Assert.True(SpinWait.SpinUntil(() => Launcher.Notifications.Count > 0, AppHarness.Timeout));
+                }
+                finally { Console.SetOut(console); }
+                Assert.Contains("notification: You are being asked to subscribe.", shade.ToString());
+                Assert.Equal(0, GalnoNor.Helpers.Settings.RegisterState);
+                phone.App.Open(Assert.Single(Launcher.Notifications));
+                phone.WaitFor("== Home ==");
             }
         }
     }

@@ -19,6 +19,12 @@ namespace GalnoNor.Droid.Services
     /// </summary>
     public class MyService : Service
     {
+        /// <summary>
+        /// The member id whose counts the "old" counters hold; the first look for a person takes
+        /// the counts as already seen.
+        /// </summary>
+        private int? baselineFor;
+
         public override void OnCreate()
         {
             base.OnCreate();
@@ -33,19 +39,34 @@ namespace GalnoNor.Droid.Services
         /// <summary>
         /// The owner hears of new applications and messages and a member of new messages (the
         /// counters of a sign-in); a guest hears of new announcements on Home. Each count is kept in
-        /// Settings, and the "old" count marks what has been told.
+        /// Settings, and the "old" count marks what has been told. After an application sent from
+        /// this phone, it also asks whether that application has been accepted.
         /// </summary>
         private async void lookForNews()
         {
             try
             {
+                if (Settings.RegisterState == 1)
+                {
+                    Response accepted = await App.Postman().sendPackage(applicantPackage());
+                    if (accepted != null && accepted.Result == 0 && accepted.AffectedRows > 0)
+                    {
+                        notify(Helpers.NotificationType.NewVote, General.getRegisterStateNotifyMessageText());
+                        Settings.RegisterState = 0;
+                    }
+                }
+
+                bool first = baselineFor != Settings.MemberId;
                 var memberLevel = (MemberLevel)Settings.UserLevel;
                 if (memberLevel == MemberLevel.Anonymous)
                 {
                     Response response = await App.Postman().sendPackage(announcementsPackage());
                     if (response == null || response.Result != 0)
                         return;
+                    baselineFor = Settings.MemberId;
                     Settings.TotalAnnouncementCountForAnonim = response.AffectedRows;
+                    if (first)
+                        General.setZeroOldTotalAnnouncementCountForAnonim();
                     if (Settings.TotalAnnouncementCountForAnonim > Settings.OldTotalAnnouncementCountForAnonim)
                         notify(Helpers.NotificationType.NewPost, General.getNewContentNotifyMessageText());
                     General.setZeroOldTotalAnnouncementCountForAnonim();
@@ -55,12 +76,15 @@ namespace GalnoNor.Droid.Services
                 var user = App.vt.getUser();
                 LoginResponse login = await App.Postman().loginPaketiGönder(Login.SingInPackage(user.GSM, Methods.getMd5(user.Password)));
                 Counters counters = Methods.getItemJObjectFromObject<Counters>(login.Container["Counters"]);
+                baselineFor = Settings.MemberId;
                 if (memberLevel == MemberLevel.Owner)
                 {
                     if (counters.RecourseCount > Settings.TotalRecourseCount)
                         notify(Helpers.NotificationType.NewAnswer, General.getRecourseNotifyMessageText());
                     Settings.TotalRecourseCount = counters.RecourseCount;
                     Settings.TotalNewMessageCountForOwner = counters.SimpleMessageCount;
+                    if (first)
+                        General.setZeroOldTotalMessageCountForOwner();
                     if (Settings.TotalNewMessageCountForOwner > Settings.OldTotalNewMessageCountForOwner)
                         notify(Helpers.NotificationType.NewComment, General.getNewMessageNotifyMessageText());
                     General.setZeroOldTotalMessageCountForOwner();
@@ -68,6 +92,8 @@ namespace GalnoNor.Droid.Services
                 else
                 {
                     Settings.TotalNewMessageCountForMember = counters.SimpleMessageCount;
+                    if (first)
+                        General.setZeroOldTotalMessageCountForMember();
                     if (Settings.TotalNewMessageCountForMember > Settings.OldTotalNewMessageCountForMember)
                         notify(Helpers.NotificationType.NewComment, General.getNewMessageNotifyMessageText());
                     General.setZeroOldTotalMessageCountForMember();
@@ -90,6 +116,22 @@ namespace GalnoNor.Droid.Services
             container.Add("SessionKey", Settings.SessionKey);
             container.Add("Bindings", bindings);
             return new Request(248415490, container);
+        }
+
+        /// <summary>
+        /// The members with the phone number of this phone's application: one once the owner has
+        /// accepted it.
+        /// </summary>
+        private Request applicantPackage()
+        {
+            var bindings = new Dictionary<string, object>();
+            bindings.Add("_Owner", 13);
+            bindings.Add("GSM", Settings.GsmForRecourse);
+
+            var container = new Dictionary<string, object>();
+            container.Add("SessionKey", Settings.SessionKey);
+            container.Add("Bindings", bindings);
+            return new Request(248416518, container);
         }
 
         /// <summary>
