@@ -40,6 +40,10 @@ namespace GalnoNor.Tests
                 Assert.DoesNotContain("sign in", screen);
                 Assert.DoesNotContain("register", screen);
                 Assert.DoesNotContain("MANAGEMENT", screen);
+
+                // "about us" is the company's, not the member's own profile.
+                phone.Open("about us", "Web page\nhttps://www.example.com");
+                Assert.DoesNotContain("deniz", phone.WaitFor("image: company.png\nWe are a small company that shares news with its members."));
             }
         }
 

@@ -55,18 +55,6 @@ namespace GalnoNor.Tests
         }
 
         [Fact]
-        public void AMembersAboutPageShowsTheCompanyNotTheMembersOwnProfile()
-        {
-            using (var phone = new AppHarness())
-            {
-                signIn(phone);
-                phone.Open("about us", "Web page\nhttps://www.example.com");
-                var screen = phone.WaitFor("image: company.png\nWe are a small company that shares news with its members.");
-                Assert.DoesNotContain("deniz", screen);
-            }
-        }
-
-        [Fact]
         public void AMemberEditsTheProfileWithANewPictureAndSeesItAfterSigningInAgain()
         {
             using (var phone = new AppHarness())
