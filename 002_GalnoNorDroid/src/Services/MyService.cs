@@ -65,9 +65,7 @@ namespace GalnoNor.Droid.Services
                         return;
                     baselineFor = Settings.MemberId;
                     Settings.TotalAnnouncementCountForAnonim = response.AffectedRows;
-                    if (first)
-                        General.setZeroOldTotalAnnouncementCountForAnonim();
-                    if (Settings.TotalAnnouncementCountForAnonim > Settings.OldTotalAnnouncementCountForAnonim)
+                    if (!first && Settings.TotalAnnouncementCountForAnonim > Settings.OldTotalAnnouncementCountForAnonim)
                         notify(Helpers.NotificationType.NewPost, General.getNewContentNotifyMessageText());
                     General.setZeroOldTotalAnnouncementCountForAnonim();
                     return;
@@ -83,18 +81,14 @@ namespace GalnoNor.Droid.Services
                         notify(Helpers.NotificationType.NewAnswer, General.getRecourseNotifyMessageText());
                     Settings.TotalRecourseCount = counters.RecourseCount;
                     Settings.TotalNewMessageCountForOwner = counters.SimpleMessageCount;
-                    if (first)
-                        General.setZeroOldTotalMessageCountForOwner();
-                    if (Settings.TotalNewMessageCountForOwner > Settings.OldTotalNewMessageCountForOwner)
+                    if (!first && Settings.TotalNewMessageCountForOwner > Settings.OldTotalNewMessageCountForOwner)
                         notify(Helpers.NotificationType.NewComment, General.getNewMessageNotifyMessageText());
                     General.setZeroOldTotalMessageCountForOwner();
                 }
                 else
                 {
                     Settings.TotalNewMessageCountForMember = counters.SimpleMessageCount;
-                    if (first)
-                        General.setZeroOldTotalMessageCountForMember();
-                    if (Settings.TotalNewMessageCountForMember > Settings.OldTotalNewMessageCountForMember)
+                    if (!first && Settings.TotalNewMessageCountForMember > Settings.OldTotalNewMessageCountForMember)
                         notify(Helpers.NotificationType.NewComment, General.getNewMessageNotifyMessageText());
                     General.setZeroOldTotalMessageCountForMember();
                 }

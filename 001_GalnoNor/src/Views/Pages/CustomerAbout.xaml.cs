@@ -1,6 +1,4 @@
 using GalnoNor.Core;
-using GalnoNor.NewControls;
-using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -28,8 +26,10 @@ namespace GalnoNor.Views.Pages
                 SocialNetwork socialNetwork = App.vt.getSocialNetwork();
                 if (App.vt.getUser().Level > 0)
                 {
-                    about = NewControls.Methods.getItemResponse<About>(await App.Postman().sendPackage(companyRequest(248415245, false)));
-                    socialNetwork = NewControls.Methods.getItemResponse<SocialNetwork>(await App.Postman().sendPackage(companyRequest(248415244, true)));
+                    // The company's records, asked for as MemberDetail asks for a member's.
+                    Member company = new Member { _Id = 13 };
+                    about = NewControls.Methods.getItemResponse<About>(await App.Postman().sendPackage(MemberDetail.memberWhoAmI(company)));
+                    socialNetwork = NewControls.Methods.getItemResponse<SocialNetwork>(await App.Postman().sendPackage(MemberDetail.memberSocialNetworks(company)));
                 }
 
                 if (about != null)
@@ -44,18 +44,6 @@ namespace GalnoNor.Views.Pages
                 }
             }
             catch { }
-        }
-
-        private Request companyRequest(int command, bool withMember)
-        {
-            Dictionary<string, object> binding = new Dictionary<string, object>();
-            binding.Add("_Owner", 13);
-            if (withMember)
-                binding.Add("_Member", 13);
-            Dictionary<string, object> param = new Dictionary<string, object>();
-            param.Add("SessionKey", App.vt.getUser().SessionKey);
-            param.Add("Bindings", binding);
-            return new Request(command, param);
         }
     }
 }

@@ -241,7 +241,7 @@ namespace GalnoNor.Views.Pages
             });
         }
 
-        private Request memberWhoAmI(Member me)
+        internal static Request memberWhoAmI(Member me)
         {
             Dictionary<string, object> binding = new Dictionary<string, object>();
             binding.Add("_Owner", me._Id);
@@ -252,7 +252,7 @@ namespace GalnoNor.Views.Pages
             return new Request(248415245, param);
         }
 
-        private Request memberSocialNetworks(Member me)
+        internal static Request memberSocialNetworks(Member me)
         {
             Dictionary<string, object> binding = new Dictionary<string, object>();
             // _Owner is a fixed value here. The member id is sent under _Member.
