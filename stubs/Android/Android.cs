@@ -355,12 +355,12 @@ namespace Android.App
             get { lock (posted) return posted.Values.ToList(); }
         }
 
-        /// <summary>Posts the notification in the place of the one with that id, and shows it on the console.</summary>
+        /// <summary>Shows the notification on the console, and posts it in the place of the one with that id.</summary>
         public void Notify(int id, Notification notification)
         {
+            Console.Out.WriteLine("notification: " + notification.ContentText);
             lock (posted)
                 posted[id] = notification;
-            Console.Out.WriteLine("notification: " + notification.ContentText);
         }
 
         public void CancelAll()

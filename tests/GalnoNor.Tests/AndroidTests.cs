@@ -97,7 +97,8 @@ namespace GalnoNor.Tests
                 }
                 finally { Console.SetOut(console); }
                 Assert.Contains("notification: You are being asked to subscribe.", shade.ToString());
-                Assert.Equal(0, GalnoNor.Helpers.Settings.RegisterState);
+                // The service clears the state right after it posts the notification.
+                Assert.True(SpinWait.SpinUntil(() => GalnoNor.Helpers.Settings.RegisterState == 0, AppHarness.Timeout));
                 phone.App.Open(Assert.Single(Launcher.Notifications));
                 phone.WaitFor("== Home ==");
             }
