@@ -123,13 +123,25 @@ namespace GalnoNor.Tests
                 var row = phone.Server.Rows("Announcement").Single(r => (string)r["Title"] == "Choir night");
                 Assert.Equal((1, 1), ((int)row["Level"], (int)row["_Group"]));
                 phone.Tap("OK");
+                phone.WaitForGone("-- dialog:");
+                phone.Type("picker2", "Everyone");
+                phone.Type("textBox1", "Open rehearsal");
+                phone.Type("textBox2", "Everyone may listen.");
+                phone.Tap("Gönder");
+                phone.WaitFor("Content added.");
+                row = phone.Server.Rows("Announcement").Single(r => (string)r["Title"] == "Open rehearsal");
+                Assert.Equal((0, 0), ((int)row["Level"], (int)row["_Group"]));
+                phone.Tap("OK");
                 phone.Open("news", "Choir night");
 
                 phone.App.Dispose();
                 using (var guest = new AppHarness(phone.Server))
                 {
+                    Assert.Contains("Open rehearsal", guest.App.WaitFor(s => s.StartsWith("== Home ==") && s.Contains("Welcome"), AppHarness.Timeout));
                     guest.Tap("news");
-                    Assert.DoesNotContain("Choir night", guest.App.WaitFor(s => s.StartsWith("== news ==") && s.Contains("Welcome"), AppHarness.Timeout));
+                    var news = guest.App.WaitFor(s => s.StartsWith("== news ==") && s.Contains("Welcome"), AppHarness.Timeout);
+                    Assert.Contains("Open rehearsal", news);
+                    Assert.DoesNotContain("Choir night", news);
                 }
             }
         }

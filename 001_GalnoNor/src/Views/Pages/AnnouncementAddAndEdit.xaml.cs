@@ -418,7 +418,7 @@ namespace GalnoNor.Views.Pages
             try
             {
                 // Any level above 0, which here means members, limits visibility to a group, so
-                // the group picker is shown only then.
+                // the group picker is shown only then; hidden, it goes back to "all groups".
                 if (picker2.SelectedIndex > 0)
                 {
                     label4.IsVisible = true;
@@ -428,6 +428,7 @@ namespace GalnoNor.Views.Pages
                 {
                     label4.IsVisible = false;
                     picker3.IsVisible = false;
+                    picker3.SelectedIndex = 0;
                 }
             }
             catch
