@@ -40,6 +40,10 @@ namespace GalnoNor.Tests
                 Assert.DoesNotContain("sign in", screen);
                 Assert.DoesNotContain("register", screen);
                 Assert.DoesNotContain("MANAGEMENT", screen);
+                // The phone keeps the password's fingerprint for the next start, not the password.
+                string stored = null;
+                phone.App.Run(() => stored = GalnoNor.App.vt.getUser().Password);
+                Assert.Equal(Methods.getMd5("member123"), stored);
 
                 // "about us" is the company's, not the member's own profile.
                 phone.Open("about us", "Web page\nhttps://www.example.com");

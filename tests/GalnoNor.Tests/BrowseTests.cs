@@ -84,9 +84,57 @@ namespace GalnoNor.Tests
                 appear(9);
                 appear(8);
                 Assert.False(asked);
-                appear(7);
-                Assert.True(asked);
+                // The row appears again while its page is on the way: that page is asked for once.
+                appearTwice(phone, list, 7);
                 Assert.True(SpinWait.SpinUntil(() => count() == 12, AppHarness.Timeout));
+                Thread.Sleep(500);
+                Assert.Equal(12, count());
+            }
+        }
+
+        /// <summary>The row at that index comes into view twice before the main loop goes on.</summary>
+        static void appearTwice(AppHarness phone, ListView list, int index) => phone.App.Run(() =>
+        {
+            var cell = ((ITemplatedItemsView<Cell>)list).TemplatedItems[index];
+            ((IListViewController)list).SendCellAppearing(cell);
+            ((IListViewController)list).SendCellAppearing(cell);
+        });
+
+        static int rows(AppHarness phone, ListView list)
+        {
+            int n = 0;
+            phone.App.Run(() => n = ((System.Collections.ICollection)list.ItemsSource).Count);
+            return n;
+        }
+
+        [Fact]
+        public async Task TheOwnersMembersGroupsAndChatAskForEachNextPageOnce()
+        {
+            using (var phone = new AppHarness())
+            {
+                var range = Enumerable.Range(1, 11);
+                await AppHarness.OwnerSends(248414470, range.Select(i => new { _Owner = 13, GSM = "55500001" + i.ToString("00"), Name = "Member " + i, Level = 1 }).ToList());
+                await AppHarness.OwnerSends(248414468, range.Select(i => new { _Owner = 13, Name = "Group " + i }).ToList());
+                await AppHarness.OwnerSends(248414475, Enumerable.Range(1, 20).Select(i => new { _Owner = 13, From = 0, To = 14, Text = "Note " + i }).ToList());
+                phone.SignIn("5550000013", "owner123");
+                phone.WaitFor("MANAGEMENT");
+
+                // (list, rows of the first page, the row that asks for the next, rows in all)
+                var lists = new List<(ListView, int, int, int)>();
+                phone.App.Run(() =>
+                {
+                    lists.Add((((Views.Pages.SpecificObjects.ListPages.Members.MembersListPage)ListPages.memberslistPage()).listView, 10, 7, 12));
+                    lists.Add((((ListPage)ListPages.groupslistPage()).listView, 10, 7, 12));
+                    lists.Add(((ListView)new ChatPageForAndroid(14, "Deniz Member", "member.png", 1).FindByName("listView1"), 15, 3, 22));
+                });
+                foreach (var (list, first, trigger, all) in lists)
+                {
+                    Assert.True(SpinWait.SpinUntil(() => rows(phone, list) == first, AppHarness.Timeout));
+                    appearTwice(phone, list, trigger);
+                    Assert.True(SpinWait.SpinUntil(() => rows(phone, list) >= all, AppHarness.Timeout));
+                    Thread.Sleep(500);
+                    Assert.Equal(all, rows(phone, list));
+                }
             }
         }
 

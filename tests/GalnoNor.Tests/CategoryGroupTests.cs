@@ -100,6 +100,21 @@ namespace GalnoNor.Tests
         }
 
         [Fact]
+        public void WithNoAnswerFromTheServerTheOwnersListsOpenEmptyInsteadOfStayingBusy()
+        {
+            using (var phone = owner("announcements", "- Welcome"))
+            {
+                phone.Server.Stop();
+                foreach (var (entry, title) in new[] { ("groups", "Groups"), ("categories", "Categories"), ("members", "Members"), ("messages", "Chats") })
+                {
+                    phone.Tap(entry);
+                    var screen = phone.App.WaitFor(s => s.StartsWith("== " + title + " ==\n") && !s.Contains("(busy)"), AppHarness.Timeout);
+                    Assert.DoesNotContain("\n- ", screen.Substring(0, screen.IndexOf("-- menu --")));
+                }
+            }
+        }
+
+        [Fact]
         public void TheOwnerAddsAndDeletesAGroupAndSeesAGroupsMembers()
         {
             using (var phone = owner("groups", "- Volunteers"))

@@ -51,6 +51,45 @@ namespace GalnoNor.Tests
         }
 
         [Fact]
+        public void WithNoAnswerFromTheServerAChatStillOpensAndAMessageThatCouldNotBeSentStaysInTheEntry()
+        {
+            using (var owner = new AppHarness())
+            {
+                OpenMessages(owner, "5550000013", "owner123", "Deniz Member");
+                owner.Server.Stop();
+                owner.Tap("Volunteers");
+                Assert.StartsWith("== Volunteers group ==", owner.WaitFor("entry textBox1"));
+                owner.App.Back();
+                owner.WaitFor("== Chats ==");
+                owner.Tap("Deniz Member");
+                owner.WaitFor("entry textBox1");
+                Xamarin.Forms.Entry entry = null;
+                owner.App.Run(() => entry = Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Last().FindByName("textBox1") as Xamarin.Forms.Entry);
+                owner.Type("textBox1", "Are you coming?");
+                owner.Tap("sendicon.png");
+                // The tap empties the entry; the failed send gives the text back.
+                string text = null;
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => { owner.App.Run(() => text = entry.Text); return text == "Are you coming?"; }, AppHarness.Timeout));
+            }
+        }
+
+        [Fact]
+        public async Task TheOwnersInboxPagesOnPastItsGroupsToEveryChat()
+        {
+            using (var owner = new AppHarness())
+            {
+                var range = Enumerable.Range(1, 11);
+                await AppHarness.OwnerSends(248414470, range.Select(i => new { _Owner = 13, GSM = "55500001" + i.ToString("00"), Name = "Member " + i, Level = 1 }).ToList());
+                var members = owner.Server.Rows("Member").Where(r => ((string)r["Name"]).StartsWith("Member ")).Select(r => (int)r["_Id"]);
+                await AppHarness.OwnerSends(248414475, members.Select(id => new { _Owner = 13, From = id, To = 0, Text = "Hello from " + id, SendTime = "2024-05-06 10:00:00" }).ToList());
+
+                // The group and the twelve people who wrote: ten on the first page, two on the next.
+                OpenMessages(owner, "5550000013", "owner123", "Volunteers");
+                owner.App.WaitFor(s => Regex.Matches(s.Substring(0, s.IndexOf("-- menu --")), "\n- ").Count == 13, AppHarness.Timeout);
+            }
+        }
+
+        [Fact]
         public void TheOwnerOpensAMembersChatFromTheInboxAndAnswers()
         {
             using (var owner = new AppHarness())

@@ -42,6 +42,27 @@ namespace GalnoNor.Tests
         }
 
         [Fact]
+        public void OnlyTheNewestSearchFillsTheList()
+        {
+            using (var phone = ownerOnMembers())
+            {
+                // A second text is typed before the first one's answer is back.
+                phone.App.Run(() =>
+                {
+                    var bar = find<Xamarin.Forms.SearchBar>(Views.Pages.ListPages.memberslp);
+                    bar.Text = "Den";
+                    bar.Text = "Deniz M";
+                });
+                phone.App.WaitFor(s => s.Contains("search: Deniz M\n- ") && !s.Contains("(busy)"), AppHarness.Timeout);
+                System.Threading.Thread.Sleep(500);
+                Assert.Single(phone.Screen.Split('\n'), line => line.Contains("Deniz Member"));
+            }
+        }
+
+        static T find<T>(Xamarin.Forms.Element element) where T : Xamarin.Forms.Element =>
+            element as T ?? ((Xamarin.Forms.IElementController)element).LogicalChildren.Select(find<T>).FirstOrDefault(found => found != null);
+
+        [Fact]
         public void TheOwnerBansAndUnbansAMember()
         {
             using (var phone = ownerOnMembers())

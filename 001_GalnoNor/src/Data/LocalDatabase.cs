@@ -50,10 +50,11 @@ namespace GalnoNor.Data
 
         public void addAnonimUser()
         {
+            // The password is kept as the fingerprint that sign-in sends.
             addUser(new User
             {
                 GSM = "",
-                Password = "",
+                Password = NewControls.Methods.getMd5(""),
                 Level = 0
             });
         }

@@ -125,7 +125,9 @@ namespace GalnoNor.NewControls
                 SpecificForProject.newObservableCollection(ref items, ItemType);
                 SpecificForProject.setListViewItemsSourceObservableCollection(items, ItemType, this);
 
-                this.DataTemplate = DataTemplate;
+                // A template set through DataTemplate becomes the item template; without one the
+                // list keeps the ItemTemplate its page gave it.
+                this.ItemTemplate = DataTemplate ?? ItemTemplate;
 
                 ParentContentPage.IsBusy = true;
 
@@ -152,13 +154,12 @@ namespace GalnoNor.NewControls
                     setHeader(res.AffectedRows);
                 }
 
-                // If sendPackage throws, this line is skipped and IsBusy stays true, leaving the
-                // list hidden.
                 ParentContentPage.IsBusy = false;
             }
             catch
             {
-            
+                // A failed first load still shows the list.
+                ParentContentPage.IsBusy = false;
             }
             
         }
@@ -167,7 +168,8 @@ namespace GalnoNor.NewControls
         {
             try
             {
-                if (IsLoadItems && IsNotLastItemArrive)
+                // While a page is on its way, IsPost keeps another request for the same offset out.
+                if (IsLoadItems && IsNotLastItemArrive && !IsPost)
                 {
                     // IsPost lets ItemAppearing proceed even when the count check would stop it.
                     IsPost = true;
@@ -187,12 +189,13 @@ namespace GalnoNor.NewControls
                         SpecificForProject.fillItemsObservableCollection(res, ref items, ItemType);
                         downloadImagesFromUrl(res);
                     }
-                    // An exception skips this reset, leaving IsPost true.
                     IsPost = false;
                 }
             }
             catch
-            {}
+            {
+                IsPost = false;
+            }
             
         }
 

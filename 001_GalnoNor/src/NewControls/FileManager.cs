@@ -170,19 +170,20 @@ namespace GalnoNor.NewControls
 
             else
             {
-                var http = new HttpClient();
-                var response = await http.GetStreamAsync(url);
-
-                var fileStream = response;
-
-
-
-                await createFolder(folderName);
+                using (var http = new HttpClient())
+                using (var response = await http.GetStreamAsync(url))
+                {
+                    var fileStream = response;
 
 
-                var filePath = await saveStreamToFile(fileStream, folderName, fileName);
 
-                return filePath;
+                    await createFolder(folderName);
+
+
+                    var filePath = await saveStreamToFile(fileStream, folderName, fileName);
+
+                    return filePath;
+                }
             }
 
         }
@@ -256,7 +257,7 @@ namespace GalnoNor.NewControls
         {
 
 
-            IFile requestedFile = await getFileFromFolder(folderName, fileName);
+            IFile requestedFile = await getNewFileFromFolder(folderName, fileName);
             await requestedFile.WriteAllTextAsync(fileContent);
 
             return requestedFile.Path;
@@ -285,7 +286,7 @@ namespace GalnoNor.NewControls
 
 
                             content.Add(sc, parameterName, fileName);
-                            var response = client.PostAsync(serverUrl, content).Result;
+                            var response = await client.PostAsync(serverUrl, content);
                             if (response.StatusCode == System.Net.HttpStatusCode.OK)
                             {
                                 result = true;
@@ -335,7 +336,7 @@ namespace GalnoNor.NewControls
 
                         
                             content.Add(sc, "I", fileName);
-                            var response = client.PostAsync(serverUrl, content).Result;
+                            var response = await client.PostAsync(serverUrl, content);
                             if (response.StatusCode == System.Net.HttpStatusCode.OK)
                             {
                                 result = true;
@@ -443,8 +444,9 @@ namespace GalnoNor.NewControls
         public static async Task<byte[]> getByteArrayOfFile(MediaFile mf)
         {
             using (var memoryStream = new MemoryStream())
+            using (var stream = mf.GetStream())
             {
-                mf.GetStream().CopyTo(memoryStream);
+                stream.CopyTo(memoryStream);
                 return memoryStream.ToArray();
             } 
         }

@@ -13,6 +13,8 @@ namespace GalnoNor.NewControls
         Postman postman;
         public object items;
         object searchItems;
+        // Counts the searches started, so only the newest one fills searchItems.
+        int searchCount;
         public ListView listView;
 
         /// <summary>
@@ -251,15 +253,19 @@ namespace GalnoNor.NewControls
                     Request newSearchRequest = SearchRequest;
                     // Wrapped for a contains match, e.g. "abc" becomes "%abc%".
                     newSearchRequest.Container["PartialName"] = string.Format("%{0}%", partialName);
+                    int search = ++searchCount;
                     Response response = await postman.sendPackage(newSearchRequest);
-                    // Responses from earlier keystrokes are not cancelled, so a slow reply can
-                    // still add rows after a newer search has cleared the list.
+                    // A reply to an earlier keystroke is dropped once a newer search has started;
+                    // the newer one fills the list and ends IsPost.
+                    if (search != searchCount)
+                        return;
                     SpecificForProject.fillItemsObservableCollection(response, ref searchItems, ItemType);
                     IsPost = false;
                 }
             }
             catch
             {
+                IsPost = false;
             }
         }
 
@@ -418,6 +424,8 @@ namespace GalnoNor.NewControls
             }
             catch
             {
+                // A failed first load, such as no reply, still shows the list.
+                IsBusy = false;
             }
         }
 
@@ -425,7 +433,9 @@ namespace GalnoNor.NewControls
         {
             try
             {
-                if (IsNotLastItemArrive)
+                // While a page or a search is on its way, no second request goes out for the same
+                // offset.
+                if (IsNotLastItemArrive && !IsPost)
                 {
                     //使用IsPost重要且特別的原因為IsBusy被使用於第一次讀取原始畫面資料的時候
                     IsPost = true;
@@ -435,8 +445,6 @@ namespace GalnoNor.NewControls
                     // offset is 20.
                     newListRequest.Container["Offset"] = SpecificForProject.countObservableCollection(items, ItemType);
                     newListRequest.Container["Count"] = WillWantItemCount;
-                    // No guard stops a second call while this one awaits, so two appearing events
-                    // can request the same offset.
                     Response response = await postman.sendPackage(newListRequest);
                     //確認所回傳的項目是否為最後一個項目，是則禁止後面要求項目的動作
                     if (response.AffectedRows < WillWantItemCount)
@@ -449,6 +457,7 @@ namespace GalnoNor.NewControls
             }
             catch
             {
+                IsPost = false;
             }
         }
 

@@ -59,8 +59,7 @@ namespace GalnoNor.NewControls
 			
 			sendButton.Clicked+=async(s,e)=>{
 			 
-				// Any exception is swallowed, so a failed send leaves IsPost true and the buttons
-				// hidden until the pop-up is closed.
+				// A failed send shows the buttons again, with the error.
 				try{
 					IsPost=true;
 					Postman pm=new Postman(){server=si};
@@ -87,7 +86,11 @@ namespace GalnoNor.NewControls
 						Methods.popUpAlertInformation(this,Language.Res.Error);
 					}
 				}
-				catch{}
+				catch
+				{
+					IsPost=false;
+					Methods.popUpAlertInformation(this,Language.Res.Error);
+				}
 						
 						};
 			sendButton.Text = DialogSendButtonText;

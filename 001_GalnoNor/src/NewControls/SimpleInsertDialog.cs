@@ -101,7 +101,13 @@ namespace GalnoNor.NewControls
 						Methods.popUpAlertInformation(this,GalnoNor.Language.Res.Error);
 					}
 				}
-				catch{}
+				catch
+				{
+					// A failure once the request has started shows the buttons again, with the error.
+					if(IsPost)
+						Methods.popUpAlertInformation(this,GalnoNor.Language.Res.Error);
+					IsPost=false;
+				}
 						
 						
 						};

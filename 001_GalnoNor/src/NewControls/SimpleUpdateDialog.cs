@@ -71,7 +71,7 @@ namespace GalnoNor.NewControls
             //VALUE ENTRY
             var valEntryView = new Entry()
             {
-                Text = Activator.CreateInstance(itemType).GetType().GetRuntimeProperty(propertyName).GetValue(UpdateObject).ToString().Trim(),
+                Text = Convert.ToString(Activator.CreateInstance(itemType).GetType().GetRuntimeProperty(propertyName).GetValue(UpdateObject)).Trim(),
                 WidthRequest = 170
             };
             //VALUE ENTRY
@@ -138,7 +138,10 @@ namespace GalnoNor.NewControls
                 }
                 catch
                 {
-
+                    // A failure once the request has started shows the form again, with the error.
+                    if (IsPost)
+                        Methods.popUpAlertInformation(this, Res.Error);
+                    IsPost = false;
                 }
             };
             CancelButton.Text = DialogSendButtonText;

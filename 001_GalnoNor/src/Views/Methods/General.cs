@@ -235,9 +235,7 @@ namespace GalnoNor.Views.Methods
                     container.Add("Provider", Settings.PushNotificationProvider);
 
                     var request_container = new Dictionary<string, object>();
-                    request_container.Add("Bindings", App.vt.getUser().SessionKey);
-                    // Adding the key "Bindings" a second time makes Dictionary.Add throw, so
-                    // execution jumps to the empty catch.
+                    request_container.Add("SessionKey", App.vt.getUser().SessionKey);
                     request_container.Add("Bindings", container);
                     Request request = new Request(248430624, request_container);
                     App.Postman().sendPackageNoTask(request);

@@ -272,7 +272,11 @@ namespace GalnoNor.Views.Pages
                 if (await NewControls.FileManager.fileExists("BigImage", announcement.Image))
                 {
                     var file = await NewControls.FileManager.getFileFromFolder("BigImage", announcement.Image);
-                    var rotateImage = DependencyService.Get<IImageResizer>().RotateImage(await NewControls.FileManager.getByteArrayFromStream(await file.OpenAsync(PCLStorage.FileAccess.Read)));
+                    byte[] rotateImage;
+                    using (Stream stream = await file.OpenAsync(PCLStorage.FileAccess.Read))
+                    {
+                        rotateImage = DependencyService.Get<IImageResizer>().RotateImage(await NewControls.FileManager.getByteArrayFromStream(stream));
+                    }
 
                     // The rotated bytes get their own MD5 name, so each rotation is a new file.
                     // The file that came before it stays on disk.
@@ -316,8 +320,8 @@ namespace GalnoNor.Views.Pages
 
                     try
                     {
-                        // All three timestamps get the same server date, on edits as well as on
-                        // adds.
+                        // An add gets the server date in all three timestamps; an edit keeps its
+                        // creation and publishing times and takes it as the update time.
                         DateTime now = GalnoNor.Views.Methods.General.getServerDate();
                         announcement._Owner = 13;
                         announcement._Category = ((Core.Category)picker1.SelectedItem)._Id;
@@ -330,9 +334,12 @@ namespace GalnoNor.Views.Pages
                         announcement.Text = textBox2.Text.Trim();
                         announcement.Title = textBox1.Text.Trim();
                         announcement.Visibility = "Visible";
-                        announcement.PublishingTime = now;
+                        if (behavior == BehaviorType.Add)
+                        {
+                            announcement.PublishingTime = now;
+                            announcement.CreationTime = now;
+                        }
                         announcement.UpdateTime = now;
-                        announcement.CreationTime = now;
 
                         if (changeImage)
                         {

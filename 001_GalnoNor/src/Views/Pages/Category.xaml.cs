@@ -105,10 +105,10 @@ namespace GalnoNor.Views.Pages
 
 								ann = null;
 
-								// This is skipped if a push throws, leaving tapp set so that cell
-								// ignores later taps.
 								Methods.EndTap(ref tapp);
 							} catch (Exception tapErr) {
+								// A tap that failed leaves the cell open to the next one.
+								Methods.EndTap(ref tapp);
 							}
 						};
 

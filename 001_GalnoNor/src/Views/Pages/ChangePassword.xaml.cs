@@ -72,7 +72,7 @@ namespace GalnoNor.Views.Pages {
                     var responce = await App.Postman().sendPackage(changePassword(password));
                     if (NewControls.Methods.IsNotResponseNullOrContainerNull(responce) && responce.AffectedRows > 0) {
                         var user = App.vt.getUser();
-                        user.Password = textBox2.Text.Trim();
+                        user.Password = password;
                         App.vt.addUser(user);
                         NewControls.Methods.popUpAlertInformation(this, Language.Res.PasswordUpdated);
                         await Navigation.PopModalAsync();

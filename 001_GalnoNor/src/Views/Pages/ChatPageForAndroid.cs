@@ -23,17 +23,20 @@ namespace GalnoNor.Views.Pages
 		Simple_Message messageWillSend;
 		GalnoNor.NewControls.Timer timer;
 		bool IsTap;
+		bool isLeft;
 
 
 		/// <summary>
 		/// This stops the one-second polling when the page leaves the screen. timer is null if the
-		/// first load never reached its creation, and the catch covers that.
+		/// first load has not reached its creation yet, and the catch covers that; isLeft then
+		/// keeps the first load from starting it.
 		/// </summary>
 		protected override void OnDisappearing()
 		{
 			base.OnDisappearing();
 			try
 			{
+				isLeft = true;
 				timer.Stop();
 			}
 			catch (Exception)
@@ -264,8 +267,9 @@ namespace GalnoNor.Views.Pages
 				ListRequest.Container["Count"] = WillWantItemCount;
 				var rs = await Postman.sendPackage(ListRequest);
 				// Same last-page rule as in loadItems: a first page shorter than 15 rows means the
-				// whole conversation is loaded.
-				if (rs.AffectedRows < WillWantItemCount)
+				// whole conversation is loaded. Without a reply the list stays empty and polling
+				// asks for the first page again.
+				if (rs != null && rs.AffectedRows < WillWantItemCount)
 				{
 					IsNotLastItemArrive = false;
 				}
@@ -275,12 +279,17 @@ namespace GalnoNor.Views.Pages
 				IsBusy = false;
 
 				// message runs every second. It always returns true, so the timer keeps going
-				// until OnDisappearing stops it.
-				timer = new GalnoNor.NewControls.Timer(1, message);
-				timer.Start();
+				// until OnDisappearing stops it, and it does not start once the page has left.
+				if (!isLeft)
+				{
+					timer = new GalnoNor.NewControls.Timer(1, message);
+					timer.Start();
+				}
 			}
 			catch (Exception)
-			{}
+			{
+				IsBusy = false;
+			}
 		}
 
 		void gotoScroll(object ob)
@@ -300,7 +309,8 @@ namespace GalnoNor.Views.Pages
 		{
 			try
 			{
-				if (IsNotLastItemArrive)
+				// While an older page is on its way, no second request goes out for the same offset.
+				if (IsNotLastItemArrive && !IsPost)
 				{
 					IsPost = true;
 					int oldTotolItem = ((ObservableCollection<Simple_Message>)items).Count;
@@ -333,7 +343,9 @@ namespace GalnoNor.Views.Pages
 				}
 			}
 			catch (Exception)
-			{}
+			{
+				IsPost = false;
+			}
 		}
 
 		void saveDatabase(Response res)
@@ -506,7 +518,7 @@ namespace GalnoNor.Views.Pages
 
 			// The text is already copied into messageWillSend, so clearing the entry first does
 			// not lose it. The send result is not awaited, and the message appears once polling
-			// fetches it.
+			// fetches it; a failed send puts the text back in the entry.
 			textBox1.Text = "";
 			sendMessageAsync(messageWillSend);
 			}
@@ -524,6 +536,8 @@ namespace GalnoNor.Views.Pages
 				Task.Run(async () =>
 				{
 					var rs = await App.Postman().sendPackage(newMessageRequest(messageWillSend));
+					if (!rs.IsNotResponseNullOrContainerNull() || rs.AffectedRows == 0)
+						Device.BeginInvokeOnMainThread(() => textBox1.Text = messageWillSend.Text);
 				});
 			}
 			catch (Exception)

@@ -14,11 +14,13 @@ namespace GalnoNor.Views.Pages {
     public partial class ChatPageForIOS {
 
         /// <summary>
-        /// The timer would otherwise keep polling the server after the page is gone.
+        /// The timer would otherwise keep polling the server after the page is gone. isLeft keeps
+        /// a first load still on its way from starting it.
         /// </summary>
         protected override void OnDisappearing() {
             base.OnDisappearing();
             try {
+                isLeft = true;
                 timer.Stop();
             } catch { }
         }
@@ -28,6 +30,8 @@ namespace GalnoNor.Views.Pages {
         public bool IsSaveDataBase { get; set; } = true;
 
         private bool IsTap;
+
+        private bool isLeft;
         public bool IsHasImage { get; set; } = true;
 
         public bool IsNotLastItemArrive { get; set; } = true;
@@ -318,8 +322,9 @@ namespace GalnoNor.Views.Pages {
                 var res = await this.Postman.sendPackage(co);
 
                 // Same end-of-history rule as in loadItems: fewer rows than asked for means there
-                // is nothing older.
-                if (res.AffectedRows < this.WillWantItemCount) {
+                // is nothing older. Without a reply the list stays empty and polling asks for the
+                // first page again.
+                if (res != null && res.AffectedRows < this.WillWantItemCount) {
                     IsNotLastItemArrive = false;
                 }
 
@@ -330,13 +335,15 @@ namespace GalnoNor.Views.Pages {
                 this.IsBusy = false;
 
                 // Polling starts only after the first page has been loaded, so message() sees a
-                // filled list from the first tick.
-                timer = new GalnoNor.NewControls.Timer(1, message);
-                timer.Start();
+                // filled list from the first tick, and not once the page has left.
+                if (!isLeft) {
+                    timer = new GalnoNor.NewControls.Timer(1, message);
+                    timer.Start();
+                }
 
             }
             catch {
-
+                this.IsBusy = false;
             }
 
         }
@@ -360,7 +367,9 @@ namespace GalnoNor.Views.Pages {
 
             try {
 
-                if (IsNotLastItemArrive) {
+                // While an older page is on its way, no second request goes out for the same
+                // offset.
+                if (IsNotLastItemArrive && !IsPost) {
 
                     this.IsPost = true;
 
@@ -399,8 +408,7 @@ namespace GalnoNor.Views.Pages {
 
             }
             catch {
-
-
+                this.IsPost = false;
             }
 
         }
@@ -617,7 +625,8 @@ namespace GalnoNor.Views.Pages {
                 };
 
                 // The box is cleared before the request goes out. The message is not added to the
-                // list here; it appears once the one-second poll brings it back from the server.
+                // list here; it appears once the one-second poll brings it back from the server. A
+                // failed send puts the text back in the box.
                 textBox1.Text = "";
 
 
@@ -637,8 +646,8 @@ namespace GalnoNor.Views.Pages {
 
 
         /// <summary>
-        /// Runs on a worker thread and ignores the result, so the tap handler returns at once. A
-        /// failed send is dropped without notice.
+        /// Runs on a worker thread, so the tap handler returns at once. A failed send puts the
+        /// text back in the box.
         /// </summary>
         private void sendMessageAsync(GalnoNor.Core.Simple_Message messageWillSend) {
 
@@ -648,7 +657,8 @@ namespace GalnoNor.Views.Pages {
 
 
                     var res = await App.Postman().sendPackage(newMessageRequest(messageWillSend));
-
+                    if (!res.IsNotResponseNullOrContainerNull() || res.AffectedRows == 0)
+                        Device.BeginInvokeOnMainThread(() => textBox1.Text = messageWillSend.Text);
 
                 }
                 catch {

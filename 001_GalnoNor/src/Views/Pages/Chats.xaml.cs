@@ -108,21 +108,25 @@ namespace GalnoNor.Views.Pages
                 downloadImagesFromUrl(res);
                 IsBusy = false;
             }
-            catch { }
+            catch
+            {
+                // A failed first load, such as no reply, still shows the list.
+                IsBusy = false;
+            }
         }
         private async void loadItems()
         {
             try
             {
-                if (this.IsNotLastItemArrive == true)
+                // While a page is on its way, no second request goes out for the same offset.
+                if (this.IsNotLastItemArrive == true && this.IsPost == false)
                 {
-                    // IsPost stays true while the request is in progress. It is reset only after a
-                    // successful fill, so an exception leaves it true.
+                    // IsPost stays true while the request is in progress.
                     this.IsPost = true;
                     Request listRequest = this.ListRequest;
-                    // The next page starts at the number of items already in the collection. Group
-                    // entries added by addGroups are counted too, so the offset includes them.
-                    listRequest.Container["Offset"] = SpecificForProject.countObservableCollection(this.items, this.ItemType);
+                    // The next page starts at the number of server chats already in the
+                    // collection, that is without the group entries added by addGroups.
+                    listRequest.Container["Offset"] = SpecificForProject.countObservableCollection(this.items, this.ItemType) - App.vt.getAllGroup().Count;
                     listRequest.Container["Count"] = this.WillWantItemCount;
                     Response res = await this.Postman.sendPackage(listRequest);
                     // Once IsNotLastItemArrive is false, loadItems does nothing more for the life
@@ -133,7 +137,10 @@ namespace GalnoNor.Views.Pages
                     this.IsPost = false;
                 }
             }
-            catch { }
+            catch
+            {
+                this.IsPost = false;
+            }
         }
         /// <summary>
         /// This adds each chat from the response to local storage on a background task, and only

@@ -104,7 +104,11 @@ namespace GalnoNor.Views.Pages
 
                 IsBusy = false;
             }
-            catch { }
+            catch
+            {
+                // A failed first load, such as no reply, still shows the page.
+                IsBusy = false;
+            }
         }
 
         private void gotoScroll(object ob)
@@ -123,7 +127,9 @@ namespace GalnoNor.Views.Pages
         {
             try
             {
-                if (IsNotLastItemArrive)
+                // While an older page is on its way, no second request goes out for the same
+                // offset.
+                if (IsNotLastItemArrive && !IsPost)
                 {
                     IsPost = true;
                     int oldTotolItem = ((ObservableCollection<Simple_Message>)items).Count;
@@ -156,7 +162,10 @@ namespace GalnoNor.Views.Pages
                     IsPost = false;
                 }
             }
-            catch { }
+            catch
+            {
+                IsPost = false;
+            }
         }
 
         private void saveDatabase(Response res)

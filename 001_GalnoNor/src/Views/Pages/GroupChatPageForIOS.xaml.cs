@@ -101,6 +101,8 @@ namespace GalnoNor.Views.Pages
             }
             catch
             {
+                // A failed first load, such as no reply, still shows the page.
+                this.IsBusy = false;
             }
         }
         private void gotoScroll(object ob)
@@ -120,7 +122,9 @@ namespace GalnoNor.Views.Pages
         {
             try
             {
-                if (IsNotLastItemArrive)
+                // While an older page is on its way, no second request goes out for the same
+                // offset.
+                if (IsNotLastItemArrive && !IsPost)
                 {
                     IsPost = true;
                     int oldTotolItem = (items as ObservableCollection<Simple_Message>).Count;
@@ -151,6 +155,7 @@ namespace GalnoNor.Views.Pages
             }
             catch
             {
+                IsPost = false;
             }
         }
         private void saveDatabase(Response res)

@@ -385,8 +385,8 @@ namespace GalnoNor.Views.Pages
             bindings.Add("_Owner", 13); bindings.Add("Level", 1);
 
             // Banned must be among the fields, since the ban icon converter and the ban toggle
-            // both read it.
-            var fields = new string[] { "_Id", "GSM", "email", "Certificated", "Level", "Gender", "Name", "Banned" };
+            // both read it; the rows and the chat page show the member's Image.
+            var fields = new string[] { "_Id", "GSM", "email", "Certificated", "Level", "Gender", "Name", "Banned", "Image" };
             var newMemberBindings = new Dictionary<String, Object>();
             newMemberBindings.Add("SessionKey", App.vt.getUser().SessionKey);
             newMemberBindings.Add("Bindings", bindings);
@@ -507,8 +507,7 @@ namespace GalnoNor.Views.Pages
                                    }
                                 }
 
-                               // IsBusy is cleared only on this path; if sending or the cast
-                               // throws, the catch below swallows it and the busy state stays set.
+                               // If sending or the cast throws, the catch below clears IsBusy.
                                memberslp.IsBusy =false;
                                return;
                            }
@@ -559,7 +558,7 @@ namespace GalnoNor.Views.Pages
                        }
                        catch
                        {
-
+                           memberslp.IsBusy = false;
                        }
 
                    };

@@ -32,10 +32,14 @@ namespace GalnoNor.Views.Pages {
                     return;
                 }
 
-                SingInAsync(Methods.convertPhoneNumber(textBox1.Text), textBox2.Text);
+                SingInAsync(Methods.convertPhoneNumber(textBox1.Text), Methods.getMd5(textBox2.Text));
             } catch { }
         }
 
+        /// <summary>
+        /// The password comes as its MD5 fingerprint, which the server checks and the phone keeps
+        /// for the next start; the typed password is not stored.
+        /// </summary>
         public async static void SingInAsync(string gsm, string password) {
             try {
                 if (!Methods.IsInternet())
@@ -48,7 +52,7 @@ namespace GalnoNor.Views.Pages {
                 LoginResponse response = null;
                 Postman postman = new Postman();
 
-                response = await initPostman().loginPaketiGönder(SingInPackage(gsm, Methods.getMd5(password)));
+                response = await initPostman().loginPaketiGönder(SingInPackage(gsm, password));
                 if (Methods.IsNotResponseNullOrContainerNull(response)) {
                     DateTime serverTime = DateTime.Parse(response.Container["ServerTime"].ToString());
                     DateTime phoneDate = Views.Methods.General.getPhoneDate();
@@ -96,7 +100,13 @@ namespace GalnoNor.Views.Pages {
                 if (reload) {
                     initializeValvolioMdPage();
                 }
-            } catch { }
+            } catch {
+                // A reply that cannot be read fails the sign-in like no reply.
+                if (login != null) {
+                    login.IsBusy = false;
+                    Methods.popUpAlertInformation(login, Res.SignInFailed);
+                }
+            }
         }
 
         #region Methods
@@ -120,7 +130,9 @@ namespace GalnoNor.Views.Pages {
                 await Task.Delay(1000);
 
                 nav.PopModalAsync();
-            } catch { }
+            } catch {
+                nav.PopModalAsync();
+            }
         }
 
         async private static void addHelperSettings() {

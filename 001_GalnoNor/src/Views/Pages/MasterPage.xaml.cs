@@ -54,6 +54,9 @@ namespace GalnoNor.Views.Pages
                 // 0 and 1 build entries; any other value gets just home plus categories.
                 var status = App.vt.getUser().Level ?? 0;
 
+                // A call after the user's level changed starts from no entries, so none of the
+                // earlier role's entries are left over.
+                myProfil = messages = recourse = login = exit = register = customerAbout = null;
                 home = new MenuItem(Res.Home.ToLower(), MenuCategoryAction(typeof(Category), Res.Home, 0));
 
                 // Level -1 is the manager role: it gets member entries plus requests and, through

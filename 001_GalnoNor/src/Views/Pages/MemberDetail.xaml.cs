@@ -66,15 +66,15 @@ namespace GalnoNor.Views.Pages
                 newValvolioTextLabel(member.email, grid1, ref rowNumber);
 
                 newValvolioTitleLabel(Language.Res.Gender, grid1, ref rowNumber);
-                // Any value other than Res.Male is shown as Female.
-                newValvolioTextLabel(member.Gender.Equals(Language.Res.Male) ? Language.Res.Male : Language.Res.Female, grid1, ref rowNumber);
+                // Any value other than Res.Male, none included, is shown as Female.
+                newValvolioTextLabel(Language.Res.Male.Equals(member.Gender) ? Language.Res.Male : Language.Res.Female, grid1, ref rowNumber);
 
                 newValvolioTitleLabel(Language.Res.Level, grid1, ref rowNumber);
                 newValvolioTextLabel(getMemberDisplayName(member.Level), grid1, ref rowNumber);
 
                 newValvolioTitleLabel(Language.Res.Certificated, grid1, ref rowNumber);
-                // Any value other than Res.Yes is shown as No.
-                newValvolioTextLabel(member.Certificated.Equals(Language.Res.Yes) ? Language.Res.Yes : Language.Res.No, grid1, ref rowNumber);
+                // Any value other than Res.Yes, none included, is shown as No.
+                newValvolioTextLabel(Language.Res.Yes.Equals(member.Certificated) ? Language.Res.Yes : Language.Res.No, grid1, ref rowNumber);
 
                 // Both lookups start without waiting. Each one, when done, sets its own flag and
                 // then checks the other's. Whichever finishes second adds the back button and
@@ -84,6 +84,8 @@ namespace GalnoNor.Views.Pages
             }
             catch
             {
+                // The lookups have not started, so nothing else would end the busy state.
+                IsBusy = false;
             }
         }
 

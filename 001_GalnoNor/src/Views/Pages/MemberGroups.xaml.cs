@@ -60,6 +60,10 @@ namespace GalnoNor.Views.Pages
                 if (Methods.IsNotResponseNullOrContainerNull(answer1))
                     if (answer1.AffectedRows > 0)
                         memberGroups = Methods.addItemForGenericClassFromResponse<MemberGroup>(answer1);
+                // Without the member's groups every switch would start off, and a send would take
+                // the member out of them all, so the page goes on as if there were no groups.
+                if (!Methods.IsNotResponseNullOrContainerNull(answer1))
+                    groups = null;
 
                 memberNamelabel = new FirstLetterColorfulLabel(member.Name);
                 memberNamelabel.HorizontalOptions = LayoutOptions.CenterAndExpand;
@@ -117,7 +121,9 @@ namespace GalnoNor.Views.Pages
                 }
             }
             catch
-            { 
+            {
+                // A page left half built sends nothing.
+                groups = null;
             }
 
             // This runs after the catch, so the loading overlay is always hidden, even when
@@ -231,10 +237,13 @@ namespace GalnoNor.Views.Pages
                             }
 
                             // If every switch is off, nothing more is sent. The member then ends
-                            // up in no groups, because the delete has already run.
+                            // up in no groups, because the delete has already run. A failed
+                            // write of the new set is shown.
                             if (list.Count > 0)
                             {
-                                await App.Postman().sendPackage(setMemberGroups(member, list));
+                                Response saved = await App.Postman().sendPackage(setMemberGroups(member, list));
+                                if (!Methods.IsNotResponseNullOrContainerNull(saved) || saved.AffectedRows == 0)
+                                    Methods.popUpAlertInformation(this, Res.Error);
                             }
                         }
                 }
@@ -247,8 +256,7 @@ namespace GalnoNor.Views.Pages
             }
             NewControls.Methods.EndTap(ref tab1);
             
-            // The page closes after every send, whether the requests succeeded, failed or threw. A
-            // failure is never shown to the user.
+            // The page closes after every send, whether the requests succeeded, failed or threw.
             await this.Navigation.PopModalAsync();
         }
 

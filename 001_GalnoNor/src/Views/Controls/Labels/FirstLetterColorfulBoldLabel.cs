@@ -10,7 +10,13 @@ namespace GalnoNor.Views.Controls.Labels
     public class FirstLetterColorfulBoldLabel : BaseDiavloBoldLabel
     {
         public static readonly BindableProperty NewTextProperty =
-        BindableProperty.Create("NewText", typeof(string), typeof(Label), "Default value", BindingMode.OneWay);
+        BindableProperty.Create("NewText", typeof(string), typeof(Label), "Default value", BindingMode.OneWay,
+            propertyChanged: (bindable, oldValue, newValue) =>
+            {
+                // The setter has already taken the text when it is the one setting the value.
+                if (((FirstLetterColorfulBoldLabel)bindable).Text != (string)newValue || newValue == null)
+                    ((FirstLetterColorfulBoldLabel)bindable).NewText = (string)newValue;
+            });
 
         public FirstLetterColorfulBoldLabel()
         {
@@ -65,8 +71,8 @@ namespace GalnoNor.Views.Controls.Labels
         {
             get => (string)GetValue(NewTextProperty);
             // Text is set first because the spans are built from Text, and FormattedText then
-            // takes over the display. Bindings that call SetValue on NewTextProperty skip this
-            // setter.
+            // takes over the display. A binding sets NewTextProperty directly, and its change
+            // callback then runs this setter.
             set
             {
                 SetValue(TextProperty, value);

@@ -35,6 +35,10 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
         /// 
         object searchItems;
         /// <summary>
+        /// Counts the searches started, so only the newest one fills searchItems.
+        /// </summary>
+        int searchCount;
+        /// <summary>
         /// List View
         /// </summary>
         public ListView listView;
@@ -225,14 +229,22 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
             // The term is wrapped in percent signs, so "abc" is sent as "%abc%".
             _searchRequest.Container["PartialName"] = string.Format("%{0}%", _text);
 
+            int search = ++searchCount;
             //Set items
             var _response = await postman.sendPackage(_searchRequest);
+                // A reply to an earlier text is dropped once a newer search has started; the
+                // newer one fills the list and ends IsPost.
+                if (search != searchCount)
+                    return;
                 // Results go only into searchItems; the paged items cache is not touched by a
                 // search.
                 SpecificForProject.fillItemsObservableCollection(_response, ref searchItems, ItemType);
                 IsPost = false; 
             }
-            catch { }       
+            catch
+            {
+                IsPost = false;
+            }
         }
 
         /// <summary>
@@ -425,7 +437,11 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
 
                 IsBusy = false;
             }
-            catch { }
+            catch
+            {
+                // A failed first load, such as no reply, still shows the list.
+                IsBusy = false;
+            }
           
         }
 
@@ -458,7 +474,11 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
                 IsPost = false;
             }
             }
-            catch { }
+            catch
+            {
+                // A failed page lets the next appearing row ask again.
+                IsPost = false;
+            }
         }
 
         /// <summary>

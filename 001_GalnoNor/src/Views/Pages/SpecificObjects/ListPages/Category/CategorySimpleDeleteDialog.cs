@@ -117,7 +117,10 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
                     }
                 }
                 catch
-                {   
+                {
+                    // A failed send shows the form again, with the error.
+                    IsPost = false;
+                    Methods.popUpAlertInformation(this, Res.Error);
                 }
             };
             okButton.Text = DialogSendButtonText;
@@ -129,10 +132,10 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
             subGrid.SetBinding(Grid.IsVisibleProperty, "IsPost", BindingMode.Default, new ConverterBoolReverse(), null);
             subGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             subGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Absolute) });
-            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Absolute) });
-            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Absolute) });
-            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Absolute) });
+            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Auto) });
+            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Auto) });
+            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Auto) });
+            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Auto) });
             subGrid.Children.Add(textlabel, 0, 0);
             Grid.SetColumnSpan(textlabel, 2);
             subGrid.Children.Add(question, 0, 1);

@@ -124,7 +124,11 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
                     }
                 }
                 catch
-                {   
+                {
+                    // A failure once the request has started shows the form again, with the error.
+                    if (IsPost)
+                        Methods.popUpAlertInformation(this, Res.Error);
+                    IsPost = false;
                 }
             };
             okButton.Text = DialogSendButtonText;
@@ -134,10 +138,10 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
             subGrid.SetBinding(Grid.IsVisibleProperty, "IsPost", BindingMode.Default, new ConverterBoolReverse(), null);
             subGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             subGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Absolute) });
-            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Absolute) });
-            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Absolute) });
-            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Absolute) });
+            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Auto) });
+            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Auto) });
+            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Auto) });
+            subGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Auto) });
             subGrid.Children.Add(textlabel, 0, 0);
             Grid.SetColumnSpan(textlabel, 2);
             subGrid.Children.Add(textBox1, 0, 1);

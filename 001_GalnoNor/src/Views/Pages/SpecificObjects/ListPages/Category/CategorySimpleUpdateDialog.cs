@@ -122,6 +122,10 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
                 }
                 catch
                 {
+                    // A failure once the request has started shows the form again, with the error.
+                    if (this.IsPost)
+                        Methods.popUpAlertInformation(this, Language.Res.Error);
+                    this.IsPost = false;
                     return;
                 }
             };

@@ -25,6 +25,8 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Members
         public bool IsNotLastItemArrive { get; set; } = true;
         public object items;
         private object searchItems;
+        // Counts the searches started, so only the newest one fills searchItems.
+        private int searchCount;
         public ListView listView;
         // NESNELERİ TANIMLAMA BÖLÜMÜ
 
@@ -204,8 +206,9 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Members
             try
             {
 
-                // The search list is emptied on every keystroke, so results from earlier text
-                // never mix with the new ones.
+                // The search list is emptied on every keystroke, and a reply to earlier text is
+                // dropped once newer text is searched, so results from earlier text never mix
+                // with the new ones.
                 if (searchItems != null)
                 {
                     GalnoNor.NewControls.SpecificForProject.clearObservableCollection(ref searchItems, ItemType);
@@ -245,13 +248,17 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Members
                 // The text is wrapped in % on both sides for a partial match on the server. For
                 // example, "ali" is sent as "%ali%".
                 req.Container["PartialName"] = string.Format("%{0}%", searchText);
+                int search = ++searchCount;
                 Response res = await postman.sendPackage(req);
+                // The newer search fills the list and ends IsPost.
+                if (search != searchCount)
+                    return;
                 GalnoNor.NewControls.SpecificForProject.fillItemsObservableCollection(res, ref searchItems, ItemType);
                 IsPost = false;
             }
             catch
             {
-
+                IsPost = false;
             }
 
 
@@ -443,7 +450,8 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Members
             }
             catch
             {
-
+                // A failed first load, such as no reply, still shows the list.
+                IsBusy = false;
             }
 
         }
@@ -454,8 +462,9 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Members
             {
 
                 // IsNotLastItemArrive turns false as soon as a page comes back short, and after
-                // that no more page requests are sent.
-                if (IsNotLastItemArrive)
+                // that no more page requests are sent. While a page or a search is on its way, no
+                // second request goes out for the same offset.
+                if (IsNotLastItemArrive && !IsPost)
                 {
                     IsPost = true;
                     Request r = ListRequest;
@@ -483,7 +492,7 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Members
             }
             catch
             {
-
+                IsPost = false;
             }
         }
 
