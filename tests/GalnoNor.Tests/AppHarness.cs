@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -76,6 +77,10 @@ namespace GalnoNor.Tests
             var owner = await postman.loginPaketiGönder(GalnoNor.Views.Pages.Login.SingInPackage("5550000013", Methods.getMd5("owner123")));
             return await postman.sendPackage(new Request(command, new Dictionary<string, object> { { "SessionKey", (string)owner.Container["SessionKey"] }, { "Bindings", bindings } }));
         }
+
+        /// <summary>The owner adds the members "Member 1" to "Member n" from another phone.</summary>
+        public static Task<Response> AddMembers(int n) =>
+            OwnerSends(248414470, Enumerable.Range(1, n).Select(i => new { _Owner = 13, GSM = "55500001" + i.ToString("00"), Name = "Member " + i, Level = 1 }).ToList());
 
         public void Dispose()
         {

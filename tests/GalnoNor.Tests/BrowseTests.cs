@@ -7,7 +7,6 @@ using GalnoNor.NewControls;
 using GalnoNor.Views.Pages;
 using Xamarin.Forms;
 using Xunit;
-using Announcement = GalnoNor.Core.Announcement;
 
 namespace GalnoNor.Tests
 {
@@ -72,8 +71,7 @@ namespace GalnoNor.Tests
 
                 BaseListView list = null;
                 phone.App.Run(() => list = ((ListViewAndActivityIndicator)new Category("offers", 4).Content).simpleListViewAndActivityIndicator.listView);
-                Func<int> count = () => { int n = 0; phone.App.Run(() => n = ((ICollection<Announcement>)list.ItemsSource).Count); return n; };
-                Assert.True(SpinWait.SpinUntil(() => count() == 10, AppHarness.Timeout));
+                Assert.True(SpinWait.SpinUntil(() => rows(phone, list) == 10, AppHarness.Timeout));
 
                 bool asked = false;
                 Action<int> appear = i => phone.App.Run(() =>
@@ -86,9 +84,9 @@ namespace GalnoNor.Tests
                 Assert.False(asked);
                 // The row appears again while its page is on the way: that page is asked for once.
                 appearTwice(phone, list, 7);
-                Assert.True(SpinWait.SpinUntil(() => count() == 12, AppHarness.Timeout));
+                Assert.True(SpinWait.SpinUntil(() => rows(phone, list) == 12, AppHarness.Timeout));
                 Thread.Sleep(500);
-                Assert.Equal(12, count());
+                Assert.Equal(12, rows(phone, list));
             }
         }
 
@@ -112,9 +110,8 @@ namespace GalnoNor.Tests
         {
             using (var phone = new AppHarness())
             {
-                var range = Enumerable.Range(1, 11);
-                await AppHarness.OwnerSends(248414470, range.Select(i => new { _Owner = 13, GSM = "55500001" + i.ToString("00"), Name = "Member " + i, Level = 1 }).ToList());
-                await AppHarness.OwnerSends(248414468, range.Select(i => new { _Owner = 13, Name = "Group " + i }).ToList());
+                await AppHarness.AddMembers(11);
+                await AppHarness.OwnerSends(248414468, Enumerable.Range(1, 11).Select(i => new { _Owner = 13, Name = "Group " + i }).ToList());
                 await AppHarness.OwnerSends(248414475, Enumerable.Range(1, 20).Select(i => new { _Owner = 13, From = 0, To = 14, Text = "Note " + i }).ToList());
                 phone.SignIn("5550000013", "owner123");
                 phone.WaitFor("MANAGEMENT");

@@ -78,8 +78,7 @@ namespace GalnoNor.Tests
         {
             using (var owner = new AppHarness())
             {
-                var range = Enumerable.Range(1, 11);
-                await AppHarness.OwnerSends(248414470, range.Select(i => new { _Owner = 13, GSM = "55500001" + i.ToString("00"), Name = "Member " + i, Level = 1 }).ToList());
+                await AppHarness.AddMembers(11);
                 var members = owner.Server.Rows("Member").Where(r => ((string)r["Name"]).StartsWith("Member ")).Select(r => (int)r["_Id"]);
                 await AppHarness.OwnerSends(248414475, members.Select(id => new { _Owner = 13, From = id, To = 0, Text = "Hello from " + id, SendTime = "2024-05-06 10:00:00" }).ToList());
 

@@ -171,12 +171,8 @@ namespace GalnoNor.NewControls
             else
             {
                 using (var http = new HttpClient())
-                using (var response = await http.GetStreamAsync(url))
+                using (var fileStream = await http.GetStreamAsync(url))
                 {
-                    var fileStream = response;
-
-
-
                     await createFolder(folderName);
 
 

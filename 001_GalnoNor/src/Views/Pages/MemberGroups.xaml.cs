@@ -58,11 +58,13 @@ namespace GalnoNor.Views.Pages
 
                 Response answer1 = await App.Postman().sendPackage(getMemberGroups(member));
                 if (Methods.IsNotResponseNullOrContainerNull(answer1))
+                {
                     if (answer1.AffectedRows > 0)
                         memberGroups = Methods.addItemForGenericClassFromResponse<MemberGroup>(answer1);
+                }
                 // Without the member's groups every switch would start off, and a send would take
                 // the member out of them all, so the page goes on as if there were no groups.
-                if (!Methods.IsNotResponseNullOrContainerNull(answer1))
+                else
                     groups = null;
 
                 memberNamelabel = new FirstLetterColorfulLabel(member.Name);
