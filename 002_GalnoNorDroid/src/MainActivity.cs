@@ -37,7 +37,7 @@ namespace GalnoNor.Droid
 		private void setOpeningDirection()
 		{
 			var bundle = Intent.Extras;
-			// A launch without the notification bundle resets OpeningDirection to 0.
+			// A launch without the notification bundle resets OpeningDirection to MainPage.
 			if (bundle != null && bundle.ContainsKey("notificationtypebundle"))
 			{
 				bundle = Intent.GetBundleExtra("notificationtypebundle");
@@ -46,32 +46,32 @@ namespace GalnoNor.Droid
 					var notificationType = (NotificationType)bundle.GetInt("notificationtype");
 					switch (notificationType)
 					{
-						case NotificationType.NewPost:
-							Settings.OpeningDirection=OPENINGDIRECTION.CAM;
+						case NotificationType.NewAnnouncement:
+							Settings.OpeningDirection=OPENINGDIRECTION.MainPage;
 							break;
-						case NotificationType.NewComment:
-							Settings.OpeningDirection = OPENINGDIRECTION.NOTIFICATIONS;
+						case NotificationType.NewMessage:
+							Settings.OpeningDirection = OPENINGDIRECTION.Message;
 							break;
-						case NotificationType.NewAnswer:
-							Settings.OpeningDirection = OPENINGDIRECTION.MYPOSTS;
+						case NotificationType.NewRecourse:
+							Settings.OpeningDirection = OPENINGDIRECTION.Recourse;
 							break;
-						case NotificationType.NewVote:
+						case NotificationType.RecourseAccepted:
 							// An unrecognised notification type hits the default case and leaves
 							// the previously stored OpeningDirection unchanged.
-							Settings.OpeningDirection = 0;
+							Settings.OpeningDirection = OPENINGDIRECTION.MainPage;
 							break;
 						default:
 							break;
 					}
 				}
 				else
-					Settings.OpeningDirection = 0;				
+					Settings.OpeningDirection = OPENINGDIRECTION.MainPage;				
 			}
 			else
-				Settings.OpeningDirection = 0;		
+				Settings.OpeningDirection = OPENINGDIRECTION.MainPage;		
 		}
 
-		private void ClearAllNotificaton()
+		private void ClearAllNotifications()
 		{
 			try
 			{
@@ -91,7 +91,7 @@ namespace GalnoNor.Droid
 				StartService(serviceIntent);
 				// Runs on every OnStart, so any notification posted while the app was away is
 				// removed each time it returns to the foreground.
-				ClearAllNotificaton();
+				ClearAllNotifications();
 			}
 			catch { }		
 		}

@@ -25,10 +25,10 @@ namespace GalnoNor.Tests
                 phone.WaitFor("MANAGEMENT");
                 var pages = new Dictionary<NotificationType, string>
                 {
-                    { NotificationType.NewPost, "== Home ==" },
-                    { NotificationType.NewComment, "== Chats ==" },
-                    { NotificationType.NewAnswer, "== Applications ==" },
-                    { NotificationType.NewVote, "== Home ==" }
+                    { NotificationType.NewAnnouncement, "== Home ==" },
+                    { NotificationType.NewMessage, "== Chats ==" },
+                    { NotificationType.NewRecourse, "== Applications ==" },
+                    { NotificationType.RecourseAccepted, "== Home ==" }
                 };
                 foreach (var page in pages)
                 {

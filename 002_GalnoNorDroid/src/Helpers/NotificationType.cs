@@ -7,12 +7,12 @@ namespace GalnoNor.Droid.Helpers
     public enum NotificationType
     {
         /// <summary>New content (announcements).</summary>
-        NewPost = 1,
+        NewAnnouncement = 1,
         /// <summary>A new message.</summary>
-        NewComment = 2,
+        NewMessage = 2,
         /// <summary>A new membership application (for the owner).</summary>
-        NewAnswer = 3,
-        /// <summary>The user's own membership application changed.</summary>
-        NewVote = 4
+        NewRecourse = 3,
+        /// <summary>The user's own membership application was accepted.</summary>
+        RecourseAccepted = 4
     }
 }

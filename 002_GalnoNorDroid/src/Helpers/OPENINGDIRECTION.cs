@@ -7,10 +7,10 @@ namespace GalnoNor.Droid.Helpers
     public enum OPENINGDIRECTION
     {
         /// <summary>The announcements of Home (OpeningDirectionType.MainPage).</summary>
-        CAM = 0,
+        MainPage = 0,
         /// <summary>The applications (OpeningDirectionType.Recourse).</summary>
-        MYPOSTS = 1,
+        Recourse = 1,
         /// <summary>The chats, or a member's chat (OpeningDirectionType.Message).</summary>
-        NOTIFICATIONS = 2
+        Message = 2
     }
 }

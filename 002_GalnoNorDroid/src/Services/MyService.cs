@@ -51,7 +51,7 @@ namespace GalnoNor.Droid.Services
                     Response accepted = await App.Postman().sendPackage(applicantPackage());
                     if (accepted != null && accepted.Result == 0 && accepted.AffectedRows > 0)
                     {
-                        notify(Helpers.NotificationType.NewVote, General.getRegisterStateNotifyMessageText());
+                        notify(Helpers.NotificationType.RecourseAccepted, General.getRegisterStateNotifyMessageText());
                         Settings.RegisterState = 0;
                     }
                 }
@@ -66,7 +66,7 @@ namespace GalnoNor.Droid.Services
                     baselineFor = Settings.MemberId;
                     Settings.TotalAnnouncementCountForAnonim = response.AffectedRows;
                     if (!first && Settings.TotalAnnouncementCountForAnonim > Settings.OldTotalAnnouncementCountForAnonim)
-                        notify(Helpers.NotificationType.NewPost, General.getNewContentNotifyMessageText());
+                        notify(Helpers.NotificationType.NewAnnouncement, General.getNewContentNotifyMessageText());
                     General.setZeroOldTotalAnnouncementCountForAnonim();
                     return;
                 }
@@ -78,18 +78,18 @@ namespace GalnoNor.Droid.Services
                 if (memberLevel == MemberLevel.Owner)
                 {
                     if (counters.RecourseCount > Settings.TotalRecourseCount)
-                        notify(Helpers.NotificationType.NewAnswer, General.getRecourseNotifyMessageText());
+                        notify(Helpers.NotificationType.NewRecourse, General.getRecourseNotifyMessageText());
                     Settings.TotalRecourseCount = counters.RecourseCount;
                     Settings.TotalNewMessageCountForOwner = counters.SimpleMessageCount;
                     if (!first && Settings.TotalNewMessageCountForOwner > Settings.OldTotalNewMessageCountForOwner)
-                        notify(Helpers.NotificationType.NewComment, General.getNewMessageNotifyMessageText());
+                        notify(Helpers.NotificationType.NewMessage, General.getNewMessageNotifyMessageText());
                     General.setZeroOldTotalMessageCountForOwner();
                 }
                 else
                 {
                     Settings.TotalNewMessageCountForMember = counters.SimpleMessageCount;
                     if (!first && Settings.TotalNewMessageCountForMember > Settings.OldTotalNewMessageCountForMember)
-                        notify(Helpers.NotificationType.NewComment, General.getNewMessageNotifyMessageText());
+                        notify(Helpers.NotificationType.NewMessage, General.getNewMessageNotifyMessageText());
                     General.setZeroOldTotalMessageCountForMember();
                 }
             }
