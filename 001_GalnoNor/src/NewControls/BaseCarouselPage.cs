@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using GalnoNor.ViewModels;
 using GalnoNor.Core;
 using GalnoNor.Models;
 

@@ -1,7 +1,6 @@
 using Plugin.Share.Abstractions;
 using Plugin.Share;
 using Xamarin.Forms;
-using GalnoNor.ViewModels;
 using GalnoNor.Models;
 using GalnoNor.Core;
 using GalnoNor.Services;

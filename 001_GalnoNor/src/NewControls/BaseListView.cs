@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
-using GalnoNor.ViewModels;
 using GalnoNor.Core;
 using GalnoNor.Models;
 using System.Threading.Tasks;

@@ -1,6 +1,3 @@
-using GalnoNor.Interfaces;
-using GalnoNor.Localization;
-using GalnoNor.Service;
 using GalnoNor.Views.Controls.Labels;
 using PCLStorage;
 using Plugin.Media;
@@ -10,7 +7,6 @@ using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using GalnoNor.Models;
 using GalnoNor.Views.Converter;
-using GalnoNor.Views.Controls.BoxViews;
 using GalnoNor.Views.Pages;
 using Plugin.Share.Abstractions;
 

@@ -10,7 +10,6 @@ using GalnoNor.NewControls;
 using Plugin.Settings;
 using GalnoNor.Helpers;
 using GalnoNor.Views.Pages;
-using GalnoNor.Views.Pages.SpecificObjects.SpecificPages;
 using System.Reflection;
 using GalnoNor.Views.Helper;
 using PCLStorage;

@@ -17,13 +17,8 @@ using Plugin.Media.Abstractions;
 using GalnoNor.Views.Controls.Pickers;
 using GalnoNor.Views.Controls.Labels;
 using GalnoNor.Views.Controls.Buttons;
-using GalnoNor.Views.Controls.ListViews;
 using GalnoNor.Views.Controls.Entrys;
-using GalnoNor.Views.Controls.Grids;
-using GalnoNor.Views.Controls.Layouts;
-using GalnoNor.Views.Controls.Searchbars;
 using GalnoNor.NewControls.Behaviors;
-using GalnoNor.Views.Controls.Scrollviews;
 
 namespace GalnoNor.Views.Pages
 {

@@ -1,4 +1,3 @@
-using GalnoNor.Controls;
 using GalnoNor.Core;
 using GalnoNor.NewControls;
 using GalnoNor.Views.Controls.Pages;

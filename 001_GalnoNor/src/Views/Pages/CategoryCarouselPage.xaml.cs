@@ -1,7 +1,5 @@
 using GalnoNor.Core;
 using GalnoNor.NewControls;
-using GalnoNor.NewControls.Controls;
-using GalnoNor.ViewControllers;
 using GalnoNor.Views.Controls;
 using System;
 using System.Collections.Generic;

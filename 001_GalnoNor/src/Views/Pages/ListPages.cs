@@ -8,7 +8,6 @@ using GalnoNor.Language;
 
 using GalnoNor.Core;
 using System.Runtime.CompilerServices;
-using GalnoNor.Views.Controls.Containers;
 using GalnoNor.Views.Controls.Labels;
 using GalnoNor.Views.Controls.Images;
 using GalnoNor.Views.Converter;

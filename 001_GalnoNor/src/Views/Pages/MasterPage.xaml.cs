@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;
 using GalnoNor.Core;
-using GalnoNor.Api;
 using GalnoNor.Views.Controls.MenuItems;
 using GalnoNor.Views.Controls.Pages;
 using GalnoNor.Language;

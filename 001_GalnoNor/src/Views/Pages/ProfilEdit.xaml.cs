@@ -1,10 +1,5 @@
-using GalnoNor.Base;
-using GalnoNor.Core.Methods;
 using GalnoNor.Models;
-using GalnoNor.Modules;
 using GalnoNor.Services;
-using GalnoNor.Views.Controls.Layouts;
-using GalnoNor.Views.Controls.Others;
 using GalnoNor.Views.Controls.Labels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
