@@ -74,7 +74,7 @@ namespace GalnoNor.Tests
         public static async Task<Response> OwnerSends(int command, object bindings)
         {
             var postman = GalnoNor.App.Postman();
-            var owner = await postman.loginPaketiGönder(GalnoNor.Views.Pages.Login.SingInPackage("5550000013", Methods.getMd5("owner123")));
+            var owner = await postman.loginPaketiGönder(GalnoNor.Views.Pages.Login.SignInPackage("5550000013", Methods.getMd5("owner123")));
             return await postman.sendPackage(new Request(command, new Dictionary<string, object> { { "SessionKey", (string)owner.Container["SessionKey"] }, { "Bindings", bindings } }));
         }
 

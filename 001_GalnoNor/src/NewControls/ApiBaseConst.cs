@@ -30,7 +30,7 @@ namespace GalnoNor.NewControls
         public const int CMD_MASK = 16128;
         public const int CID_MASK = 255;
         // Command group masks and flags
-        public const int CMD_REMOVE_FLAG = 32768;
+        public const int CMD_REMOTE_FLAG = 32768;
         public const int CMD_GENERIC_FLAG = 16384;
         /// <summary>
         /// 12288 is 0x3000, bits 12-13, which lie inside CMD_MASK, so this flag shares bits with
@@ -42,8 +42,8 @@ namespace GalnoNor.NewControls
         /// The remote, generic and server names alias the flag values, so each flag also works as
         /// its own mask.
         /// </summary>
-        public const int CMD_REMOTE = CMD_REMOVE_FLAG;
-        public const int CMD_ROMETE_MASK = CMD_REMOVE_FLAG;
+        public const int CMD_REMOTE = CMD_REMOTE_FLAG;
+        public const int CMD_REMOTE_MASK = CMD_REMOTE_FLAG;
         public const int CMD_GENERIC = CMD_GENERIC_FLAG;
         public const int CMD_GENERIC_MASK = CMD_GENERIC_FLAG;
         public const int CMD_SERVER = CMD_SERVER_FLAG;

@@ -264,7 +264,7 @@ namespace GalnoNor.NewControls
         /// The binding path "." binds the whole list item, so the item itself must be the
         /// announcement object the detail view expects.
         /// </summary>
-        public static DataTemplate AnnounementDetailImageTemplate ()
+        public static DataTemplate AnnouncementDetailImageTemplate ()
         {
             return new DataTemplate(() => {
                 var result = new AnnouncementDetail();
@@ -277,7 +277,7 @@ namespace GalnoNor.NewControls
         /// <summary>
         /// Same whole-item binding as the image template, with a video detail view.
         /// </summary>
-        public static DataTemplate AnnounementDetailVideoTemplate ()
+        public static DataTemplate AnnouncementDetailVideoTemplate ()
         {
             return new DataTemplate(() => {
                 var video = new AnnouncementDetailVideo();
@@ -289,7 +289,7 @@ namespace GalnoNor.NewControls
         /// <summary>
         /// Same whole-item binding, with the HTML-based video view.
         /// </summary>
-        public static DataTemplate AnnounementDetailVideoHTMLTemplate ()
+        public static DataTemplate AnnouncementDetailVideoHTMLTemplate ()
         {
             return new DataTemplate(() => {
                 var result = new AnnouncementDetailVideoHTML();

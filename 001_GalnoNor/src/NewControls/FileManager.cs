@@ -412,7 +412,7 @@ namespace GalnoNor.NewControls
         }
 
 
-        public static ImageSource getImageSourceFromBtyeArray(byte[] byteArray)
+        public static ImageSource getImageSourceFromByteArray(byte[] byteArray)
         {
             // Each load wraps the same array in a new stream, so the source can be loaded more
             // than once.

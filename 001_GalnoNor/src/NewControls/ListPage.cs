@@ -337,24 +337,24 @@ namespace GalnoNor.NewControls
                 if (UpdateToolBarVisible) { updateToolbarItem(); }
 
                 Grid mainLayout = new Grid() { Margin = MainLayoutMargin };
-                Grid insideLyout =
+                Grid insideLayout =
                     new Grid()
                     {
                         BindingContext = this
                     };
                 // The content hides while IsBusy is true, so the loading overlay added later in
                 // the same cell takes its place.
-                insideLyout.SetBinding(VisualElement.IsVisibleProperty, "IsBusy", converter: new ConverterBoolReverse());
+                insideLayout.SetBinding(VisualElement.IsVisibleProperty, "IsBusy", converter: new ConverterBoolReverse());
 
-                insideLyout.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
+                insideLayout.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
 
                 if (IsSearchBarVisible)
                 {
-                    RowDefinition searhRow = new RowDefinition() { Height = 40 };
-                    insideLyout.RowDefinitions.Add(searhRow);
+                    RowDefinition searchRow = new RowDefinition() { Height = 40 };
+                    insideLayout.RowDefinitions.Add(searchRow);
                     SearchBar tempSearchBar = new SearchBar();
                     tempSearchBar.TextChanged += SearchBar_TextChanged;
-                    insideLyout.Children.Add(tempSearchBar, 0, ++rowNO);
+                    insideLayout.Children.Add(tempSearchBar, 0, ++rowNO);
                 }
 
 
@@ -372,8 +372,8 @@ namespace GalnoNor.NewControls
                 listView.ItemAppearing += ListView_ItemAppearing;
 
                 RowDefinition listViewRow = new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) };
-                insideLyout.RowDefinitions.Add(listViewRow);
-                insideLyout.Children.Add(listView, 0, ++rowNO);
+                insideLayout.RowDefinitions.Add(listViewRow);
+                insideLayout.Children.Add(listView, 0, ++rowNO);
 
                 BaseActivityIndicator baseActivityIndicator = new BaseActivityIndicator()
                 {
@@ -381,10 +381,10 @@ namespace GalnoNor.NewControls
                 };
                 baseActivityIndicator.SetBinding(ActivityIndicator.IsRunningProperty, "IsPost");
                 RowDefinition activityRow = new RowDefinition() { Height = baseActivityIndicator.RowHeight };
-                insideLyout.RowDefinitions.Add(activityRow);
-                insideLyout.Children.Add(baseActivityIndicator, 0, ++rowNO);
+                insideLayout.RowDefinitions.Add(activityRow);
+                insideLayout.Children.Add(baseActivityIndicator, 0, ++rowNO);
 
-                mainLayout.Children.Add(insideLyout);
+                mainLayout.Children.Add(insideLayout);
 
                 // Added last so it is drawn above the content in the same grid cell.
                 mainLayout.Children.Add(LoadingGrid.createLoadingGrid(this, "IsBusy", ActivityIndicatorText));

@@ -10,13 +10,13 @@ namespace GalnoNor.NewControls
         /// </summary>
         public static BaseGrid createLoadingGrid(object _this, string bindingPropertyName, string ActivityIndicatorText)
         {
-            BaseGrid loadingGird = new BaseGrid();
+            BaseGrid loadingGrid = new BaseGrid();
             try
             {
-                loadingGird.BindingContext = _this;
+                loadingGrid.BindingContext = _this;
                 // The binding resolves against _this, so bindingPropertyName must name a property
                 // on that object.
-                loadingGird.SetBinding(VisualElement.IsVisibleProperty, new Binding(bindingPropertyName));
+                loadingGrid.SetBinding(VisualElement.IsVisibleProperty, new Binding(bindingPropertyName));
                 BaseLabel baseLabel =
                     new BaseLabel()
                     {
@@ -36,14 +36,14 @@ namespace GalnoNor.NewControls
                 baseStackLayout.Children.Add(baseActivityIndicator);
                 baseStackLayout.Children.Add(baseLabel);
                 StackLayout com = baseStackLayout;
-                loadingGird.Children.Add(com);
+                loadingGrid.Children.Add(com);
             }
             catch
             {
             }
             // Returned even after a failure, possibly with only some children added, so callers
             // never get null.
-            return loadingGird;
+            return loadingGrid;
         }
     }
 }

@@ -11,7 +11,7 @@ namespace GalnoNor.NewControls
 {
     /// <summary>
     /// Posts a Request as JSON in the form field server.POST_METHOD_JSON_PACK (with the ExtraKeys
-    /// fields) to server.APP_SERVER_SCRIPT_PAHT and reads the JSON answer. Any failure gives null.
+    /// fields) to server.APP_SERVER_SCRIPT_PATH and reads the JSON answer. Any failure gives null.
     /// </summary>
     public class Postman
     {
@@ -49,7 +49,7 @@ namespace GalnoNor.NewControls
                 List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>(server.ExtraKeys);
                 fields.Add(new KeyValuePair<string, string>(server.POST_METHOD_JSON_PACK, JsonConvert.SerializeObject(request)));
 
-                HttpResponseMessage response = await client.PostAsync(server.APP_SERVER_SCRIPT_PAHT, new FormUrlEncodedContent(fields)).ConfigureAwait(false);
+                HttpResponseMessage response = await client.PostAsync(server.APP_SERVER_SCRIPT_PATH, new FormUrlEncodedContent(fields)).ConfigureAwait(false);
                 if (response.StatusCode != HttpStatusCode.OK)
                     return null;
 

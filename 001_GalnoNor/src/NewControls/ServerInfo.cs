@@ -10,7 +10,7 @@ namespace GalnoNor.NewControls
     {
         public List<KeyValuePair<string, string>> ExtraKeys { get; set; }
 
-        public string APP_SERVER_SCRIPT_PAHT { get; set; }
+        public string APP_SERVER_SCRIPT_PATH { get; set; }
 
         public string POST_METHOD_JSON_PACK { get; set; }
     }

@@ -72,7 +72,7 @@ namespace GalnoNor.Droid.Services
                 }
 
                 var user = App.vt.getUser();
-                LoginResponse login = await App.Postman().loginPaketiGönder(Login.SingInPackage(user.GSM, user.Password));
+                LoginResponse login = await App.Postman().loginPaketiGönder(Login.SignInPackage(user.GSM, user.Password));
                 Counters counters = Methods.getItemJObjectFromObject<Counters>(login.Container["Counters"]);
                 baselineFor = Settings.MemberId;
                 if (memberLevel == MemberLevel.Owner)

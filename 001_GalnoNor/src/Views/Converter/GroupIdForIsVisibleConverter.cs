@@ -11,20 +11,20 @@ namespace GalnoNor.Views.Converter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            bool isVisibled = false;
+            bool isVisible = false;
             try
             {
                 var groupId = System.Convert.ToInt32(value.ToString());
                 if (groupId > 0)
                 {
-                    isVisibled = true;
+                    isVisible = true;
                 }
             }
             catch
             {
 
             }
-            return isVisibled;
+            return isVisible;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -10,20 +10,20 @@ namespace GalnoNor.Views.Helper
     /// </summary>
     public class AnouncementCarousePageDataTemplateSelector : DataTemplateSelector
     {
-        readonly DataTemplate AnnounementDetailImageTemplate;
-        readonly DataTemplate AnnounementDetailVideoTemplate;
-        readonly DataTemplate AnnounementDetailVideoHTMLTemplate;
+        readonly DataTemplate AnnouncementDetailImageTemplate;
+        readonly DataTemplate AnnouncementDetailVideoTemplate;
+        readonly DataTemplate AnnouncementDetailVideoHTMLTemplate;
 
         public AnouncementCarousePageDataTemplateSelector()
         {
-            this.AnnounementDetailImageTemplate = GalnoNor.NewControls.DataTemplates.AnnounementDetailImageTemplate();
-            this.AnnounementDetailVideoTemplate = GalnoNor.NewControls.DataTemplates.AnnounementDetailVideoTemplate();
-            this.AnnounementDetailVideoHTMLTemplate = GalnoNor.NewControls.DataTemplates.AnnounementDetailVideoHTMLTemplate();
+            this.AnnouncementDetailImageTemplate = GalnoNor.NewControls.DataTemplates.AnnouncementDetailImageTemplate();
+            this.AnnouncementDetailVideoTemplate = GalnoNor.NewControls.DataTemplates.AnnouncementDetailVideoTemplate();
+            this.AnnouncementDetailVideoHTMLTemplate = GalnoNor.NewControls.DataTemplates.AnnouncementDetailVideoHTMLTemplate();
         }
 
         protected override DataTemplate OnSelectTemplate(Object item, BindableObject container)
         {
-            DataTemplate selectedDataTemplate = this.AnnounementDetailImageTemplate;
+            DataTemplate selectedDataTemplate = this.AnnouncementDetailImageTemplate;
 
             if (item != null)
             {
@@ -36,11 +36,11 @@ namespace GalnoNor.Views.Helper
                     // shown through the HTML template.
                     if (announcement.Video.Contains(Helpers.Settings.ServerAddress + "/galtatra"))
                     {
-                        selectedDataTemplate = this.AnnounementDetailVideoTemplate;
+                        selectedDataTemplate = this.AnnouncementDetailVideoTemplate;
                     }
                     else
                     {
-                        selectedDataTemplate = this.AnnounementDetailVideoHTMLTemplate;
+                        selectedDataTemplate = this.AnnouncementDetailVideoHTMLTemplate;
                     }
                 }
             }

@@ -21,7 +21,7 @@ namespace GalnoNor.Views.Methods
         /// <summary>
         /// Tap recogniser that opens url in the platform browser; failures to open are swallowed.
         /// </summary>
-        public static TapGestureRecognizer getTapGestureRecoginerOpenBrowser(string url)
+        public static TapGestureRecognizer getTapGestureRecognizerOpenBrowser(string url)
         {
             return new TapGestureRecognizer()
             {
@@ -130,7 +130,7 @@ namespace GalnoNor.Views.Methods
         /// <summary>
         /// Path under local storage where full-size images are cached by their file name.
         /// </summary>
-        public static ImageSource getPahtBigImage(string fileMd5Name)
+        public static ImageSource getPathBigImage(string fileMd5Name)
         {
             return ImageSource.FromFile($"{FileSystem.Current.LocalStorage.Path}/BigImage/{fileMd5Name}");
         }

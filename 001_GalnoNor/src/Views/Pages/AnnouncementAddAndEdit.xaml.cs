@@ -215,7 +215,7 @@ namespace GalnoNor.Views.Pages
                     // upload. The MD5 name is still taken from the original file.
                     byte[] resizeFile = Xamarin.Forms.DependencyService.Get<GalnoNor.Services.IImageResizer>().ResizeImage(await NewControls.FileManager.getByteArrayOfFile(mf), 600f, 600f);
 
-                    image.Source = NewControls.FileManager.getImageSourceFromBtyeArray(resizeFile);
+                    image.Source = NewControls.FileManager.getImageSourceFromByteArray(resizeFile);
 
                     if (!await NewControls.FileManager.fileExists("BigImage", fileMd5Name))
                     {
@@ -285,7 +285,7 @@ namespace GalnoNor.Views.Pages
 
                     announcement.Image = fileMd5Name;
 
-                    image.Source = NewControls.FileManager.getImageSourceFromBtyeArray(rotateImage);
+                    image.Source = NewControls.FileManager.getImageSourceFromByteArray(rotateImage);
                     changeImage = true;
                 }
             }

@@ -257,14 +257,14 @@ namespace GalnoNor.Views.Pages
             }
 
             // Ordering by _Id keeps paging offsets stable between batches.
-            String[] orderfiels = { "_Id" };
+            String[] orderFields = { "_Id" };
             String[] fields = { "_Id",  "_Group", "_Category", "Title", "Text", "Image", "Visibility", "CreationTime", "UpdateTime", "PublishingTime", "Level", "Video" };
 
             Dictionary<string, object> requestContent = new Dictionary<string, object>();
             requestContent.Add("SessionKey", App.vt.getUser().SessionKey);
             requestContent.Add("Bindings", bindings);
             requestContent.Add("Fields", fields);
-            requestContent.Add("OrderFields", orderfiels);
+            requestContent.Add("OrderFields", orderFields);
             requestContent.Add("OrderDirection", 1);
             requestContent.Add("Offset", 0);
             requestContent.Add("Count", 10);

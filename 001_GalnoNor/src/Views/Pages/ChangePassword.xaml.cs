@@ -69,8 +69,8 @@ namespace GalnoNor.Views.Pages {
                 IsBusy = true;
                 var responseCurrentPassword = await App.Postman().sendPackage(confirmCurrentPassword(currentPassword));
                 if (NewControls.Methods.IsNotResponseNullOrContainerNull(responseCurrentPassword) && responseCurrentPassword.AffectedRows > 0) {
-                    var responce = await App.Postman().sendPackage(changePassword(password));
-                    if (NewControls.Methods.IsNotResponseNullOrContainerNull(responce) && responce.AffectedRows > 0) {
+                    var response = await App.Postman().sendPackage(changePassword(password));
+                    if (NewControls.Methods.IsNotResponseNullOrContainerNull(response) && response.AffectedRows > 0) {
                         var user = App.vt.getUser();
                         user.Password = password;
                         App.vt.addUser(user);

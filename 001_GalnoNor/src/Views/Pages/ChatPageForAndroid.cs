@@ -19,7 +19,7 @@ namespace GalnoNor.Views.Pages
 		Member member;
 		object items;
 		WhoFromWho whoFromWho;
-		Simple_Message thirth;
+		Simple_Message fourth;
 		Simple_Message messageWillSend;
 		GalnoNor.NewControls.Timer timer;
 		bool IsTap;
@@ -84,7 +84,7 @@ namespace GalnoNor.Views.Pages
 				else
 				{
 					whoFromWho = WhoFromWho.Owner_Member;
-					image2.Source = Methods.General.getPahtBigImage(member.Image);
+					image2.Source = Methods.General.getPathBigImage(member.Image);
 				}
 
 				label1.NewText = name.ToString();
@@ -238,9 +238,9 @@ namespace GalnoNor.Views.Pages
 				// top. When it scrolls into view, the next older page is requested before the user
 				// reaches the very top. With fewer than four items the indexer throws, and the
 				// catch swallows it.
-				thirth = ((ObservableCollection<Simple_Message>)items)[3];
+				fourth = ((ObservableCollection<Simple_Message>)items)[3];
 
-				if (e.Item.Equals(thirth))
+				if (e.Item.Equals(fourth))
 				{
 					loadItems();
 				}
@@ -313,7 +313,7 @@ namespace GalnoNor.Views.Pages
 				if (IsNotLastItemArrive && !IsPost)
 				{
 					IsPost = true;
-					int oldTotolItem = ((ObservableCollection<Simple_Message>)items).Count;
+					int oldTotalItem = ((ObservableCollection<Simple_Message>)items).Count;
 					var ListRequest = this.ListRequest;
 					// The offset equals the number of items already loaded. With 30 shown and
 					// WillWantItemCount 15, this asks for rows 30 to 44.
@@ -337,7 +337,7 @@ namespace GalnoNor.Views.Pages
 						// This keeps the view on the message that was on top before the load. With
 						// 30 old items plus 15 new, total is 45 and index 15 is that former first
 						// item.
-						gotoScroll(((ObservableCollection<Simple_Message>)items)[total - oldTotolItem]);
+						gotoScroll(((ObservableCollection<Simple_Message>)items)[total - oldTotalItem]);
 					}
 					IsPost = false;
 				}

@@ -44,7 +44,7 @@ namespace GalnoNor.Views.Pages {
 
         WhoFromWho whoFromWho;
 
-        GalnoNor.Core.Simple_Message thirth;
+        GalnoNor.Core.Simple_Message fourth;
 
         GalnoNor.Core.Simple_Message messageWillSend;
 
@@ -198,7 +198,7 @@ namespace GalnoNor.Views.Pages {
                 if (res.IsNotResponseNullOrContainerNull()) {
 
 
-                    Boolean getNewNotAvaible = false;
+                    Boolean added = false;
 
                     var newCollection = (ObservableCollection<Simple_Message>)this.items;
 
@@ -224,13 +224,13 @@ namespace GalnoNor.Views.Pages {
 
                             gotoScroll(ItemType);
 
-                            getNewNotAvaible = true;
+                            added = true;
 
                         }
 
                     }
 
-                    if (getNewNotAvaible) {
+                    if (added) {
 
                         doItsMessageReaded();
 
@@ -286,9 +286,9 @@ namespace GalnoNor.Views.Pages {
                 // scrolls into view, an older page is fetched before the user reaches the very
                 // top. This throws when fewer than four items are loaded, and the catch swallows
                 // it.
-                thirth = ((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items)[3];
+                fourth = ((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items)[3];
 
-                if (e.Item.Equals(thirth)) {
+                if (e.Item.Equals(fourth)) {
                     loadItems();
                 }
 
@@ -375,7 +375,7 @@ namespace GalnoNor.Views.Pages {
 
                     // The count before fetching lets the view stay on the item the user was
                     // looking at once older rows are added.
-                    int oldTotolItem = ((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items).Count;
+                    int oldTotalItem = ((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items).Count;
 
                     Request co = this.ListRequest;
                     // The offset equals the rows already held, so each page continues where the
@@ -400,7 +400,7 @@ namespace GalnoNor.Views.Pages {
                         // gives 30 - 15 = 15.
                         var ss = ((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items).Count;
 
-                        gotoScroll(((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items)[ss - oldTotolItem]);
+                        gotoScroll(((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items)[ss - oldTotalItem]);
                     }
 
                     this.IsPost = false;

@@ -25,7 +25,7 @@ namespace GalnoNor.Views.Pages
 
         int groupId;
         object items;
-        Simple_Message thirth, messageWillSend;
+        Simple_Message fourth, messageWillSend;
 
         bool IsTap;
         public bool IsSaveDataBase { get; set; } = true;
@@ -64,8 +64,8 @@ namespace GalnoNor.Views.Pages
                 // Reaching the fourth item (index 3) triggers a fetch of older messages, so paging
                 // starts just before the top of the list. With fewer than four items the index
                 // throws, the catch swallows it, and nothing loads.
-                thirth = ((ObservableCollection<Simple_Message>)items)[3];
-                if (e.Item.Equals(thirth))
+                fourth = ((ObservableCollection<Simple_Message>)items)[3];
+                if (e.Item.Equals(fourth))
                     loadItems();
             }
             catch { }
@@ -132,7 +132,7 @@ namespace GalnoNor.Views.Pages
                 if (IsNotLastItemArrive && !IsPost)
                 {
                     IsPost = true;
-                    int oldTotolItem = ((ObservableCollection<Simple_Message>)items).Count;
+                    int oldTotalItem = ((ObservableCollection<Simple_Message>)items).Count;
 
                     Request request = ListRequest;
                     // The offset is the number of messages already held, so the server skips those
@@ -151,12 +151,12 @@ namespace GalnoNor.Views.Pages
 
                     if (response.AffectedRows > 0)
                     {
-                        int newTotolItem = ((ObservableCollection<Simple_Message>)items).Count;
+                        int newTotalItem = ((ObservableCollection<Simple_Message>)items).Count;
                         // Older items are prepended, so index new minus old is the message that
                         // was on top before the fetch. Scrolling to it keeps the reader's place
                         // instead of jumping to the new top. For example, 15 loaded plus 15
                         // fetched gives index 15.
-                        gotoScroll(((ObservableCollection<Simple_Message>)items)[newTotolItem - oldTotolItem]);
+                        gotoScroll(((ObservableCollection<Simple_Message>)items)[newTotalItem - oldTotalItem]);
                     }
 
                     IsPost = false;

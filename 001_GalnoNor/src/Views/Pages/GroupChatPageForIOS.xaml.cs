@@ -22,7 +22,7 @@ namespace GalnoNor.Views.Pages
         public byte WillWantItemCount { get; set; } = 15;
         private int groupId;
         private object items;
-        private Simple_Message thirth;
+        private Simple_Message fourth;
         private Simple_Message messageWillSend;
         private bool IsTap;
 
@@ -63,8 +63,8 @@ namespace GalnoNor.Views.Pages
                 // When the fourth loaded item comes into view, the next older page is requested.
                 // With fewer than four items the indexer throws, and the catch below ends the
                 // handler quietly.
-                this.thirth = (items as ObservableCollection<Simple_Message>)[3];
-                if (e.Item.Equals(thirth))
+                this.fourth = (items as ObservableCollection<Simple_Message>)[3];
+                if (e.Item.Equals(fourth))
                 {
                     loadItems();
                 }
@@ -127,7 +127,7 @@ namespace GalnoNor.Views.Pages
                 if (IsNotLastItemArrive && !IsPost)
                 {
                     IsPost = true;
-                    int oldTotolItem = (items as ObservableCollection<Simple_Message>).Count;
+                    int oldTotalItem = (items as ObservableCollection<Simple_Message>).Count;
                     Request req = ListRequest;
                     // The offset is the number of items already held. For example, after one full
                     // page of 15 the next request starts at offset 15, so pages never overlap.
@@ -144,11 +144,11 @@ namespace GalnoNor.Views.Pages
                     // When no rows arrive, nothing is added and the scroll position is left alone.
                     if (res.AffectedRows > 0)
                     {
-                        int newTotolItem = (items as ObservableCollection<Simple_Message>).Count;
+                        int newTotalItem = (items as ObservableCollection<Simple_Message>).Count;
                         // The list is scrolled to the index equal to the number of rows just
                         // added. With 15 items before and 30 after, that is index 15, so the view
                         // stays where it was instead of jumping.
-                        gotoScroll((items as ObservableCollection<Simple_Message>)[newTotolItem - oldTotolItem]);
+                        gotoScroll((items as ObservableCollection<Simple_Message>)[newTotalItem - oldTotalItem]);
                     }
                     IsPost = false;
                 }

@@ -20,7 +20,7 @@ namespace GalnoNor.Views.Pages
     {
         public static CategoryListPage categorieslp;
 
-        public static Request categoriInsertRequest(String text)
+        public static Request categoryInsertRequest(String text)
         {
             var bindings = new Dictionary<String, Object>();
             bindings.Add("_Owner", 13);
@@ -33,7 +33,7 @@ namespace GalnoNor.Views.Pages
             return new Request(248414467, newCategoryBindings);
         }
 
-        public static Action categoriDeleteAction()
+        public static Action categoryDeleteAction()
         {
             return new Action(() =>
             {
@@ -68,7 +68,7 @@ namespace GalnoNor.Views.Pages
             });
         }
 
-        public static Action categoriUpdateAction()
+        public static Action categoryUpdateAction()
         {
             return new Action(() =>
                                                {
@@ -101,7 +101,7 @@ namespace GalnoNor.Views.Pages
                                                });
         }
 
-        public static Request categoriListRequest()
+        public static Request categoryListRequest()
         {
             var bindings = new Dictionary<String, Object>();
             bindings.Add("_Owner", 13);
@@ -117,10 +117,10 @@ namespace GalnoNor.Views.Pages
         {
              // The insert request is built with an empty name; the insert dialog is expected to
              // fill in the typed text before it is sent.
-             var backEndInsertRequest = categoriInsertRequest("");
-             Request categoriDeleteRequest = null;
+             var backEndInsertRequest = categoryInsertRequest("");
+             Request categoryDeleteRequest = null;
              Request categoriUpdateRequest = null;
-            var backEndGetrequest = categoriListRequest();
+            var backEndGetrequest = categoryListRequest();
 
 
 
@@ -131,16 +131,16 @@ namespace GalnoNor.Views.Pages
             categorieslp = new CategoryListPage(Res.Categories, App.si, backEndGetrequest, nulcontrol,
                  typeof(Core.Category), "Name", 3, 100, null, null, backEndInsertRequest, typeof(SimpleInsertDialog), false, true,
                  new DialogTexts() { DialogTitleText = Res.NewCategory, DialogCancelButtonText = Res.Cancel, DialogSendButtonText = Res.Send, DialogInsertLastStateText = Res.Error, ActivityIndicatorText=Res.PleaseWait },
-                 true, categoriDeleteAction(), categoriDeleteRequest, new DialogTexts() { DialogTitleText = Res.Attention, DialogQuestionText=Environment.NewLine+ Res.DeleteTheCategory,DialogCancelButtonText=Res.Cancel, DialogSendButtonText = Res.Delete, ActivityIndicatorText = Res.Deleting, DialogInsertLastStateText = Res.Error }, "Name", true, categoriUpdateAction(), categoriUpdateRequest, typeof(SimpleUpdateDialog), false, true,
+                 true, categoryDeleteAction(), categoryDeleteRequest, new DialogTexts() { DialogTitleText = Res.Attention, DialogQuestionText=Environment.NewLine+ Res.DeleteTheCategory,DialogCancelButtonText=Res.Cancel, DialogSendButtonText = Res.Delete, ActivityIndicatorText = Res.Deleting, DialogInsertLastStateText = Res.Error }, "Name", true, categoryUpdateAction(), categoriUpdateRequest, typeof(SimpleUpdateDialog), false, true,
                  new DialogTexts(Res.NewValue, "", Res.Cancel, Res.Send, Res.Error, Res.PleaseWait), "Name");
 
             return categorieslp;
         }
 
-        public static ListPage anouncementslp;
+        public static ListPage announcementslp;
 
         
-        public static Action anouncementDeleteAction()
+        public static Action announcementDeleteAction()
         {
             return new Action(() =>
             {
@@ -150,19 +150,19 @@ namespace GalnoNor.Views.Pages
 
                     // Besides _Id, the announcement delete also sends _Owner and _Group, unlike
                     // the category and group deletes.
-                    var anouncement = anouncementslp.listView.SelectedItem as Announcement;
+                    var announcement = announcementslp.listView.SelectedItem as Announcement;
 
                     var bindings = new Dictionary<String, Object>();
-                    bindings.Add("_Id", anouncement._Id);
+                    bindings.Add("_Id", announcement._Id);
 
                     bindings.Add("_Owner", 13);
-                    bindings.Add("_Group", anouncement._Group);
+                    bindings.Add("_Group", announcement._Group);
                     bindings.Add("Visibility", "Hidden");
 
-                    var deleteAnouncement = new Dictionary<String, Object>();
-                    deleteAnouncement.Add("SessionKey", App.vt.getUser().SessionKey);
-                    deleteAnouncement.Add("Bindings", bindings);
-                    anouncementslp.DeleteRequest = new Request(248414722, deleteAnouncement);
+                    var deleteAnnouncement = new Dictionary<String, Object>();
+                    deleteAnnouncement.Add("SessionKey", App.vt.getUser().SessionKey);
+                    deleteAnnouncement.Add("Bindings", bindings);
+                    announcementslp.DeleteRequest = new Request(248414722, deleteAnnouncement);
                 }
                 catch
                 {
@@ -176,7 +176,7 @@ namespace GalnoNor.Views.Pages
       
         
 
-        public static Request anouncementListRequest()
+        public static Request announcementListRequest()
         {
             var bindings = new Dictionary<String, Object>();
             bindings.Add("_Owner", 13);
@@ -193,20 +193,20 @@ namespace GalnoNor.Views.Pages
             return new Request(248415490, newCategoryBindings);
         }
 
-        public static ContentPage anouncementslistPage()
+        public static ContentPage announcementslistPage()
         {
             
             Request anouncementDeleteRequest = null;
-            var backEndGetrequest = anouncementListRequest();
+            var backEndGetrequest = announcementListRequest();
 
 
 
             var nulcontrol = DataTemplates.OnlyText("Title", (Color)Application.Current.Resources["TextColor"]);
-            anouncementslp = new ListPage(Res.Announcements, App.si, backEndGetrequest, nulcontrol, 
+            announcementslp = new ListPage(Res.Announcements, App.si, backEndGetrequest, nulcontrol, 
                 typeof(Core.Announcement), "Title", 3, 10, null, null, null, typeof(AnnouncementAddAndEdit),
                 false, false , null, true,
- anouncementDeleteAction(), anouncementDeleteRequest, new DialogTexts() { DialogTitleText = Res.Attention, DialogQuestionText = Environment.NewLine + Res.DeleteTheAnouncement, DialogCancelButtonText = Res.Cancel, DialogSendButtonText = Res.Delete, ActivityIndicatorText = Res.Deleting, DialogInsertLastStateText = Res.Error }, "Title", true, null, null, typeof(AnnouncementAddAndEdit), false, false, null, "");
-            return anouncementslp;
+ announcementDeleteAction(), anouncementDeleteRequest, new DialogTexts() { DialogTitleText = Res.Attention, DialogQuestionText = Environment.NewLine + Res.DeleteTheAnouncement, DialogCancelButtonText = Res.Cancel, DialogSendButtonText = Res.Delete, ActivityIndicatorText = Res.Deleting, DialogInsertLastStateText = Res.Error }, "Title", true, null, null, typeof(AnnouncementAddAndEdit), false, false, null, "");
+            return announcementslp;
         }
         public static ListPage groupslp;
         /// <summary>

@@ -32,7 +32,7 @@ namespace GalnoNor.Views.Pages {
                     return;
                 }
 
-                SingInAsync(Methods.convertPhoneNumber(textBox1.Text), Methods.getMd5(textBox2.Text));
+                SignInAsync(Methods.convertPhoneNumber(textBox1.Text), Methods.getMd5(textBox2.Text));
             } catch { }
         }
 
@@ -40,7 +40,7 @@ namespace GalnoNor.Views.Pages {
         /// The password comes as its MD5 fingerprint, which the server checks and the phone keeps
         /// for the next start; the typed password is not stored.
         /// </summary>
-        public async static void SingInAsync(string gsm, string password) {
+        public async static void SignInAsync(string gsm, string password) {
             try {
                 if (!Methods.IsInternet())
                     return;
@@ -52,7 +52,7 @@ namespace GalnoNor.Views.Pages {
                 LoginResponse response = null;
                 Postman postman = new Postman();
 
-                response = await initPostman().loginPaketiGönder(SingInPackage(gsm, password));
+                response = await initPostman().loginPaketiGönder(SignInPackage(gsm, password));
                 if (Methods.IsNotResponseNullOrContainerNull(response)) {
                     DateTime serverTime = DateTime.Parse(response.Container["ServerTime"].ToString());
                     DateTime phoneDate = Views.Methods.General.getPhoneDate();
@@ -86,7 +86,7 @@ namespace GalnoNor.Views.Pages {
 
                     addCounters(response);
 
-                    addGruopAndSocialNetWorkAndAbout(response);
+                    addGroupAndSocialNetWorkAndAbout(response);
 
                     addHelperSettings();
                 } else if (login != null) {
@@ -111,14 +111,14 @@ namespace GalnoNor.Views.Pages {
 
         #region Methods
 
-        public async static void SingOutAsync(INavigation nav) {
+        public async static void SignOutAsync(INavigation nav) {
             try {
                 if (!Methods.IsInternet())
                     return;
 
                 nav.PushModalAsync(new LoadingPage());
 
-                LoginResponse response = await App.Postman().loginPaketiGönder(SingOutPackage(App.vt.getUser().SessionKey));
+                LoginResponse response = await App.Postman().loginPaketiGönder(SignOutPackage(App.vt.getUser().SessionKey));
                 if (response != null && response.Result == 0) {
                     App.vt.deleteAbout();
                     App.vt.deleteSocialNetwork();
@@ -126,7 +126,7 @@ namespace GalnoNor.Views.Pages {
                     App.vt.addAnonimUser();
                 }
 
-                SingInAsync(App.vt.getUser().GSM, App.vt.getUser().Password);
+                SignInAsync(App.vt.getUser().GSM, App.vt.getUser().Password);
                 await Task.Delay(1000);
 
                 nav.PopModalAsync();
@@ -146,7 +146,7 @@ namespace GalnoNor.Views.Pages {
             } catch { }
         }
 
-        private async static void addGruopAndSocialNetWorkAndAbout(LoginResponse res) {
+        private async static void addGroupAndSocialNetWorkAndAbout(LoginResponse res) {
             try {
                 if (res.Container["SocialNetworks"] != null) {
                     Core.SocialNetwork _SocialNetwork = Methods.getItemJObjectFromObject<Core.SocialNetwork>(res.Container["SocialNetworks"]);
@@ -198,7 +198,7 @@ namespace GalnoNor.Views.Pages {
             } catch { }
         }
 
-        public static Request SingInPackage(string gsm, string password) {
+        public static Request SignInPackage(string gsm, string password) {
             Dictionary<string, object> content = new Dictionary<string, object>();
 
             Dictionary<string, object> bindings = new Dictionary<string, object>();
@@ -232,7 +232,7 @@ namespace GalnoNor.Views.Pages {
             return selectedCulture;
         }
 
-        public static Request SingOutPackage(string sessionKey) {
+        public static Request SignOutPackage(string sessionKey) {
             Dictionary<string, object> content = new Dictionary<string, object>();
             content.Add("SessionKey", sessionKey);
             return new Request(248430595, content);
@@ -242,7 +242,7 @@ namespace GalnoNor.Views.Pages {
             NewControls.ServerInfo info = new NewControls.ServerInfo();
             try {
                 info.ExtraKeys = new List<KeyValuePair<string, string>>();
-                info.APP_SERVER_SCRIPT_PAHT = "http://" + Settings.ServerAddress + "/galtatra/Mobile/__main.php";
+                info.APP_SERVER_SCRIPT_PATH = "http://" + Settings.ServerAddress + "/galtatra/Mobile/__main.php";
                 info.POST_METHOD_JSON_PACK = "galtatra_jpck";
             } catch { }
             return info;

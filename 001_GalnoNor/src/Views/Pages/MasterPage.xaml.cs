@@ -179,11 +179,11 @@ namespace GalnoNor.Views.Pages
                     // recourse is only built for level -1, so it is non-null whenever this block
                     // runs.
                     menuItems.Add(recourse);
-                    menuItems.Add(new MenuItem(Res.AnnouncementAdd.ToLower(), AnouncementAddManager));
+                    menuItems.Add(new MenuItem(Res.AnnouncementAdd.ToLower(), AnnouncementAddManager));
                     menuItems.Add(new MenuItem(Res.Members.ToLower(), MembersManager));
-                    menuItems.Add(new MenuItem(Res.Categories.ToLower(), CategorysManager));
+                    menuItems.Add(new MenuItem(Res.Categories.ToLower(), CategoriesManager));
                     menuItems.Add(new MenuItem(Res.Groups.ToLower(), GroupsManager));
-                    menuItems.Add(new MenuItem(Res.Announcements.ToLower(), AnouncementsManager));
+                    menuItems.Add(new MenuItem(Res.Announcements.ToLower(), AnnouncementsManager));
                 }
 
             }
@@ -199,7 +199,7 @@ namespace GalnoNor.Views.Pages
                 // The side menu is closed before sign-out starts so it is not left open over the
                 // next page.
                 App.valvolioMDPage.IsPresented = false;
-                Login.SingOutAsync(Navigation);
+                Login.SignOutAsync(Navigation);
             }
             catch(Exception e)
             {
@@ -207,7 +207,7 @@ namespace GalnoNor.Views.Pages
            
         }
 
-        private Action MenuAction(Type contentPagType)
+        private Action MenuAction(Type contentPageType)
         {
             return () =>
             {
@@ -216,7 +216,7 @@ namespace GalnoNor.Views.Pages
                     App.valvolioMDPage.IsPresented = false;
                     // The page type must have a public parameterless constructor; otherwise the
                     // exception is swallowed and nothing happens.
-                    ContentPage contentPage = (ContentPage)Activator.CreateInstance(contentPagType);
+                    ContentPage contentPage = (ContentPage)Activator.CreateInstance(contentPageType);
                     App.valvolioMDPage.Detail = new ValvolioNavigationPage(contentPage);
                 }
                 catch(Exception e)
@@ -226,7 +226,7 @@ namespace GalnoNor.Views.Pages
             };
         }
 
-        Action MenuCategoryAction(Type contentPagType, string categoryName, int categoryId) //for navigationPage
+        Action MenuCategoryAction(Type contentPageType, string categoryName, int categoryId) //for navigationPage
         {
             return () =>
             {
@@ -235,7 +235,7 @@ namespace GalnoNor.Views.Pages
                     App.valvolioMDPage.IsPresented = false;
                     // Activator picks a constructor taking (string, int); the Category page must
                     // keep one, or the tap silently does nothing.
-                    ContentPage contentPage = (ContentPage)Activator.CreateInstance(contentPagType, categoryName, categoryId);
+                    ContentPage contentPage = (ContentPage)Activator.CreateInstance(contentPageType, categoryName, categoryId);
                     App.valvolioMDPage.Detail = new ValvolioNavigationPage(contentPage);
                 }
                 catch(Exception e)
@@ -258,7 +258,7 @@ namespace GalnoNor.Views.Pages
 
         }
 
-        private void CategorysManager()//for navigationPage
+        private void CategoriesManager()//for navigationPage
         {
             try
             {
@@ -282,19 +282,19 @@ namespace GalnoNor.Views.Pages
             {
             }
         }
-        private void AnouncementsManager()//for navigationPage
+        private void AnnouncementsManager()//for navigationPage
         {
             try
             {
                 App.valvolioMDPage.IsPresented = false;
-                App.valvolioMDPage.Detail = new ValvolioNavigationPage(ListPages.anouncementslistPage());
+                App.valvolioMDPage.Detail = new ValvolioNavigationPage(ListPages.announcementslistPage());
             }
             catch(Exception e)
             {
             }
 
         }
-        private void AnouncementAddManager()//for navigationPage
+        private void AnnouncementAddManager()//for navigationPage
         {
             try
             {

@@ -39,7 +39,7 @@ namespace GalnoNor.Views.Pages
                 // profile icon is shown.
                 if (member.Image != null && member.Image.Length > 0 && !member.Image.Equals("null"))
                 {
-                    image1.Source = Methods.General.getPahtBigImage(member.Image);
+                    image1.Source = Methods.General.getPathBigImage(member.Image);
                 }
                 else
                 {

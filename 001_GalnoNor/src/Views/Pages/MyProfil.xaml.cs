@@ -70,7 +70,7 @@ namespace GalnoNor.Views.Pages
             ValvolioTextLabel label = new ValvolioTextLabel() { Text = text };
             if (isLink)
             {
-                label.GestureRecognizers.Add(Methods.General.getTapGestureRecoginerOpenBrowser(text));
+                label.GestureRecognizers.Add(Methods.General.getTapGestureRecognizerOpenBrowser(text));
             }
             stack.Children.Add(label);
         }
@@ -87,7 +87,7 @@ namespace GalnoNor.Views.Pages
                     return;
                 if (await FileManager.fileExists("BigImage", fileMd5Name))
                 {
-                    image.Source = Methods.General.getPahtBigImage(fileMd5Name);
+                    image.Source = Methods.General.getPathBigImage(fileMd5Name);
                 }
                 else
                 {

@@ -76,7 +76,7 @@ namespace GalnoNor.Views.Pages
                                 // Büyük resimler henüz kaydedilmediyse resim server'dan alınıyor.
                                 if (await GalnoNor.NewControls.FileManager.fileExists("BigImage", fileMd5Name))
                                 {
-                                    image1.Source = GalnoNor.Views.Methods.General.getPahtBigImage(fileMd5Name);
+                                    image1.Source = GalnoNor.Views.Methods.General.getPathBigImage(fileMd5Name);
 
                                 }
                                 else
@@ -350,7 +350,7 @@ namespace GalnoNor.Views.Pages
                     string md5Name = await GalnoNor.NewControls.FileManager.getMd5Name(mf);
                     string newfileMd5Name = md5Name + ".jpg";
                     byte[] resizeFile = DependencyService.Get<IImageResizer>().ResizeImage(await GalnoNor.NewControls.FileManager.getByteArrayOfFile(mf), 300, 300);
-                    image1.Source = GalnoNor.NewControls.FileManager.getImageSourceFromBtyeArray(resizeFile);
+                    image1.Source = GalnoNor.NewControls.FileManager.getImageSourceFromByteArray(resizeFile);
 
                     if (!await GalnoNor.NewControls.FileManager.fileExists("BigImage", newfileMd5Name))
                     {

@@ -72,7 +72,7 @@ namespace GalnoNor.Views.Pages
                 // The two-second wait keeps the splash animation visible before sign-in starts.
                 await System.Threading.Tasks.Task.Delay(2000);
                 // The sign-in call is not awaited, so its failures are not caught here.
-                Login.SingInAsync(App.vt.getUser().GSM, App.vt.getUser().Password);
+                Login.SignInAsync(App.vt.getUser().GSM, App.vt.getUser().Password);
             }
             catch (Exception x)
             {

@@ -63,7 +63,7 @@ namespace GalnoNor.Views.Controls.Labels
             return formattedString;
         }
 
-        private void setFirstLetterTextColorfulabel(ref Label label, string Text)
+        private void setFirstLetterTextColorfulLabel(ref Label label, string Text)
         {
             label.FormattedText = getFirstLetterTextColorfulForFormattedString(Text);
         }

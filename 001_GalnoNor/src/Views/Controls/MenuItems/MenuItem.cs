@@ -158,13 +158,13 @@ namespace GalnoNor.Views.Controls.MenuItems
         /// Each tap creates a fresh page through its parameterless constructor, which must yield a
         /// ContentPage, then replaces the detail and closes the menu.
         /// </summary>
-        public MenuItem(string text, Type contentPagType, MenuType menuType = MenuType.Category, int badgeNumber = 0) : this(text,  menuType, badgeNumber)
+        public MenuItem(string text, Type contentPageType, MenuType menuType = MenuType.Category, int badgeNumber = 0) : this(text,  menuType, badgeNumber)
         {
             tgr = new TapGestureRecognizer();
             command = new Command((t) =>
             {
                 try { 
-                    var _obj = (ContentPage)Activator.CreateInstance(contentPagType);
+                    var _obj = (ContentPage)Activator.CreateInstance(contentPageType);
 
                     // A new navigation page starts the detail with its own back stack.
                     App.valvolioMDPage.Detail = new ValvolioNavigationPage(_obj);
@@ -184,13 +184,13 @@ namespace GalnoNor.Views.Controls.MenuItems
         /// hold at least four entries, and any extras are ignored. Too few entries throws inside
         /// the tap, and nothing opens.
         /// </summary>
-        public MenuItem(string text, Type contentPagType, Object[] objects, MenuType menuType = MenuType.Category, PageOpeningType pageOpeningType = PageOpeningType.NavigationPage, int badgeNumber = 0) : this(text,  menuType, badgeNumber)
+        public MenuItem(string text, Type contentPageType, Object[] objects, MenuType menuType = MenuType.Category, PageOpeningType pageOpeningType = PageOpeningType.NavigationPage, int badgeNumber = 0) : this(text,  menuType, badgeNumber)
         {
             tgr = new TapGestureRecognizer();
             command = new Command((t) =>
             {
                 try { 
-                    var _obj = (ContentPage)Activator.CreateInstance(contentPagType, new Object[] { objects[0], objects[1], objects[2], objects[3]});
+                    var _obj = (ContentPage)Activator.CreateInstance(contentPageType, new Object[] { objects[0], objects[1], objects[2], objects[3]});
                     switch (pageOpeningType)
                     {
                         // Push and PushModal use this item's own Navigation and are not awaited;
@@ -258,7 +258,7 @@ namespace GalnoNor.Views.Controls.MenuItems
             return formattedstring;
         }
 
-        private void setFirstLetterTextColorfulabel(ref Label label, string Text)
+        private void setFirstLetterTextColorfulLabel(ref Label label, string Text)
         {
             label.FormattedText = getFirstLetterTextColorfulForFormattedString(Text);
 

@@ -84,15 +84,15 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
 
                         // This is sent only after the parent delete succeeded, so subcategories
                         // are never hidden while their parent still exists on the server.
-                        Response reponseSub = await postman.sendPackage(subCategoriDeleteAction(cat));
+                        Response responseSub = await postman.sendPackage(subCategoryDeleteAction(cat));
 
                         // Matches only direct children by _Parent. Deeper descendants are not
                         // collected here.
-                        IEnumerable<GalnoNor.Core.Category> subCategori = App.vt.getAllCategory().Where(c => c._Parent == cat._Id);
+                        IEnumerable<GalnoNor.Core.Category> subCategories = App.vt.getAllCategory().Where(c => c._Parent == cat._Id);
 
                         // Children are removed from local storage before the parent, while their
                         // _Parent values still point at an existing category.
-                        App.vt.deleteSubCategory(subCategori);
+                        App.vt.deleteSubCategory(subCategories);
 
                         App.vt.deleteCategory(cat);
 
@@ -158,7 +158,7 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
         /// Builds the request that sets Visibility to Hidden on every row whose _Parent is the
         /// given category's id. _Parent is the only entry in Fields.
         /// </summary>
-        public Request subCategoriDeleteAction(GalnoNor.Core.Category cat)
+        public Request subCategoryDeleteAction(GalnoNor.Core.Category cat)
         {
             Dictionary<string, object> _bindings = new Dictionary<string, object>();
             _bindings.Add("_Parent", cat._Id);
