@@ -180,13 +180,12 @@ namespace GalnoNor.NewControls
                 var messageLabel = new ItsMessageLabel();
                 messageLabel.SetBinding(Label.TextProperty, "Text");
 
-                var messageGroupLabel = new ItsMessageDescriptionLabel();
-                // Despite its name, this label shows the send time, not a group.
-                messageGroupLabel.SetBinding(Label.TextProperty, "SendTime", converter: new ServerDateTimeForChatsConverter());
+                var messageSendTimeLabel = new ItsMessageDescriptionLabel();
+                messageSendTimeLabel.SetBinding(Label.TextProperty, "SendTime", converter: new ServerDateTimeForChatsConverter());
 
                 var cell1 = new StackLayout();
                 cell1.Children.Add(messageLabel);
-                cell1.Children.Add(messageGroupLabel);
+                cell1.Children.Add(messageSendTimeLabel);
 
                 if (Device.OS == TargetPlatform.iOS)
                 {

@@ -369,9 +369,9 @@ namespace GalnoNor.NewControls
             MediaFile mf = null;
             try
             {
-                var mediaFile = CrossMedia.Current;
+                var media = CrossMedia.Current;
 
-                if (!mediaFile.IsPickPhotoSupported)
+                if (!media.IsPickPhotoSupported)
                 {
                     return null;
                 }
@@ -379,7 +379,7 @@ namespace GalnoNor.NewControls
                
 
 
-                var mf2 = await mediaFile.PickPhotoAsync();
+                var mf2 = await media.PickPhotoAsync();
                 mf = mf2;
                 if (mf == null)
                 { return null; }

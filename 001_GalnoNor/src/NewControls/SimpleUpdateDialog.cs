@@ -85,17 +85,17 @@ namespace GalnoNor.NewControls
             //QUESTION LABEL
 
             //DONT SAVE BUTTON
-            var dontSaveButton = new Button { WidthRequest = 85 };
-            dontSaveButton.Text = DialogCancelButtonText;
-            dontSaveButton.Clicked += async (s, e) =>
+            var cancelButton = new Button { WidthRequest = 85 };
+            cancelButton.Text = DialogCancelButtonText;
+            cancelButton.Clicked += async (s, e) =>
             {
                 //DONT SAVE
                 await Navigation.PopPopupAsync();
             };
             //DONT SAVE BUTTON
 
-            var CancelButton = new Button { WidthRequest = 85 };
-            CancelButton.Clicked += async (s, e) =>
+            var sendButton = new Button { WidthRequest = 85 };
+            sendButton.Clicked += async (s, e) =>
             {
                 try
                 {
@@ -144,7 +144,7 @@ namespace GalnoNor.NewControls
                     IsPost = false;
                 }
             };
-            CancelButton.Text = DialogSendButtonText;
+            sendButton.Text = DialogSendButtonText;
             var subMainGrid = new Grid { BindingContext = this };
             // The form is shown only while IsPost is false, so it hides during the send and the
             // loading grid bound to the same property takes its place.
@@ -169,8 +169,8 @@ namespace GalnoNor.NewControls
             subMainGrid.Children.Add(questionLabel, 0, 2);
             Grid.SetColumnSpan(questionLabel, 2);
 
-            subMainGrid.Children.Add(dontSaveButton, 0, 3);
-            subMainGrid.Children.Add(CancelButton, 1, 3);
+            subMainGrid.Children.Add(cancelButton, 0, 3);
+            subMainGrid.Children.Add(sendButton, 1, 3);
 
             maingrid.Children.Add(subMainGrid);
 

@@ -11,16 +11,16 @@ namespace GalnoNor.Views.Converter
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Anything that cannot be converted displays the current time instead.
-            DateTime txt = DateTime.Now;
+            DateTime dateTime = DateTime.Now;
             try
             {
-                txt = System.Convert.ToDateTime(value);
+                dateTime = System.Convert.ToDateTime(value);
             }
             catch
             {
 
             }
-            return txt.ToString("dd MMMM, dddd, HH.mm");
+            return dateTime.ToString("dd MMMM, dddd, HH.mm");
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

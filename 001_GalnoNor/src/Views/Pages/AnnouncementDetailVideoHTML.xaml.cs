@@ -119,7 +119,7 @@ namespace GalnoNor.Views.Pages
 				// Each value is HTML-encoded before insertion, so quotes in the video address
 				// cannot end the src attribute. The date pattern yields text such as "05 March,
 				// Tuesday, 14.30", in the current culture.
-				source.Html = htmlHead + htmlMiddle + htmlStyle + string.Format (htmlBody, WebUtility.HtmlEncode (an.Video), WebUtility.HtmlEncode (convertCategoryNameToCategoryId (an._Category)), WebUtility.HtmlEncode (an.PublishingTime.ToString ("dd MMMM, dddd, HH.mm")), WebUtility.HtmlEncode (an.Text), WebUtility.HtmlEncode (an.Title));
+				source.Html = htmlHead + htmlMiddle + htmlStyle + string.Format (htmlBody, WebUtility.HtmlEncode (an.Video), WebUtility.HtmlEncode (convertCategoryIdToCategoryName (an._Category)), WebUtility.HtmlEncode (an.PublishingTime.ToString ("dd MMMM, dddd, HH.mm")), WebUtility.HtmlEncode (an.Text), WebUtility.HtmlEncode (an.Title));
 				webView1.Source = source;
 			} catch (Exception err) {
 			}
@@ -139,7 +139,7 @@ namespace GalnoNor.Views.Pages
 		/// </summary>
 		/// <returns>The category name.</returns>
 		/// <param name="categoryId">Category identifier.</param>
-		string convertCategoryNameToCategoryId(int categoryId)
+		string convertCategoryIdToCategoryName(int categoryId)
 		{
 			string name = string.Empty;
 

@@ -32,7 +32,7 @@ namespace GalnoNor.Views.Pages
         {
             try
             {
-                CurrentPageChanged += AnnouncementCarouselPage_CurrentPageChanged;
+                CurrentPageChanged += CategoryCarouselPage_CurrentPageChanged;
                 // An empty detail page gives the carousel a current page before any announcement
                 // has loaded.
                 AnnouncementDetail pa = new AnnouncementDetail(null);
@@ -60,7 +60,7 @@ namespace GalnoNor.Views.Pages
         /// announcement's position in the loaded list and rebuilds the neighbouring pages around
         /// it.
         /// </summary>
-        private void AnnouncementCarouselPage_CurrentPageChanged(object sender, EventArgs e)
+        private void CategoryCarouselPage_CurrentPageChanged(object sender, EventArgs e)
         {
             if (currentAnnouncement != null)
             {

@@ -124,11 +124,11 @@ namespace GalnoNor.Views.Pages
 
 
 
-            var nulcontrol = DataTemplates.OnlyText("Name", (Color)Application.Current.Resources["TextColor"]); ;
+            var itemTemplate = DataTemplates.OnlyText("Name", (Color)Application.Current.Resources["TextColor"]); ;
 
             // The positional arguments must match the page constructor order exactly; the update
             // and delete requests are passed as null and are assigned later by the actions above.
-            categorieslp = new CategoryListPage(Res.Categories, App.si, backEndGetrequest, nulcontrol,
+            categorieslp = new CategoryListPage(Res.Categories, App.si, backEndGetrequest, itemTemplate,
                  typeof(Core.Category), "Name", 3, 100, null, null, backEndInsertRequest, typeof(SimpleInsertDialog), false, true,
                  new DialogTexts() { DialogTitleText = Res.NewCategory, DialogCancelButtonText = Res.Cancel, DialogSendButtonText = Res.Send, DialogInsertLastStateText = Res.Error, ActivityIndicatorText=Res.PleaseWait },
                  true, categoryDeleteAction(), categoryDeleteRequest, new DialogTexts() { DialogTitleText = Res.Attention, DialogQuestionText=Environment.NewLine+ Res.DeleteTheCategory,DialogCancelButtonText=Res.Cancel, DialogSendButtonText = Res.Delete, ActivityIndicatorText = Res.Deleting, DialogInsertLastStateText = Res.Error }, "Name", true, categoryUpdateAction(), categoriUpdateRequest, typeof(SimpleUpdateDialog), false, true,
@@ -201,8 +201,8 @@ namespace GalnoNor.Views.Pages
 
 
 
-            var nulcontrol = DataTemplates.OnlyText("Title", (Color)Application.Current.Resources["TextColor"]);
-            announcementslp = new ListPage(Res.Announcements, App.si, backEndGetrequest, nulcontrol, 
+            var itemTemplate = DataTemplates.OnlyText("Title", (Color)Application.Current.Resources["TextColor"]);
+            announcementslp = new ListPage(Res.Announcements, App.si, backEndGetrequest, itemTemplate, 
                 typeof(Core.Announcement), "Title", 3, 10, null, null, null, typeof(AnnouncementAddAndEdit),
                 false, false , null, true,
  announcementDeleteAction(), anouncementDeleteRequest, new DialogTexts() { DialogTitleText = Res.Attention, DialogQuestionText = Environment.NewLine + Res.DeleteTheAnouncement, DialogCancelButtonText = Res.Cancel, DialogSendButtonText = Res.Delete, ActivityIndicatorText = Res.Deleting, DialogInsertLastStateText = Res.Error }, "Title", true, null, null, typeof(AnnouncementAddAndEdit), false, false, null, "");
@@ -253,10 +253,10 @@ namespace GalnoNor.Views.Pages
 
                     bindings.Add("Visibility", "Hidden");
 
-                    var deletecategories = new Dictionary<String, Object>();
-                    deletecategories.Add("SessionKey", App.vt.getUser().SessionKey);
-                    deletecategories.Add("Bindings", bindings);
-                    groupslp.DeleteRequest = new Request(248414724, deletecategories);
+                    var deleteGroup = new Dictionary<String, Object>();
+                    deleteGroup.Add("SessionKey", App.vt.getUser().SessionKey);
+                    deleteGroup.Add("Bindings", bindings);
+                    groupslp.DeleteRequest = new Request(248414724, deleteGroup);
                 }
                 catch
                 {
@@ -317,7 +317,7 @@ namespace GalnoNor.Views.Pages
            
             // Each group row shows the name and an icon; tapping the icon opens that group's
             // member page.
-            var nulcontrol = new DataTemplate(() =>
+            var itemTemplate = new DataTemplate(() =>
             {
                 var name = new ValvolioTextLabel(); name.SetBinding(ValvolioTextLabel.TextProperty, "Name"); name.SetDynamicResource(Label.TextColorProperty, "TextColor"); name.VerticalOptions = LayoutOptions.CenterAndExpand; name.Margin = 10;
                 var goMemberPage = new Image
@@ -364,7 +364,7 @@ namespace GalnoNor.Views.Pages
                 cell.Height = 50;
  return cell;
             });
-            groupslp = new ListPage(Res.Groups, App.si, backEndGetrequest, nulcontrol,
+            groupslp = new ListPage(Res.Groups, App.si, backEndGetrequest, itemTemplate,
                 typeof(Core.Group), "Name", 3, 10, null, null, backEndInsertRequest, typeof(SimpleInsertDialog), false, true,
                 new DialogTexts() { DialogTitleText = Res.NewGroup, DialogCancelButtonText = Res.Cancel, DialogSendButtonText = Res.Send, DialogInsertLastStateText = Res.Error, ActivityIndicatorText = Res.PleaseWait },
                 true, groupDeleteAction(), groupDeleteRequest, new DialogTexts() { DialogTitleText = Res.Attention, DialogQuestionText = Environment.NewLine + Res.DeleteTheGroup, DialogCancelButtonText = Res.Cancel, DialogSendButtonText = Res.Delete, ActivityIndicatorText = Res.Deleting, DialogInsertLastStateText = Res.Error }, "Name", true, groupUpdateAction(), groupUpdateRequest, typeof(SimpleUpdateDialog), false, true,
@@ -443,7 +443,7 @@ namespace GalnoNor.Views.Pages
 
 
 
-            var nulcontrol = new DataTemplate(() =>
+            var itemTemplate = new DataTemplate(() =>
             {
                 // The grid is created outside the try so that a cell is always returned, even if
                 // building its children throws; in that case the cell may be empty.
@@ -591,7 +591,7 @@ namespace GalnoNor.Views.Pages
 
             // The members page gets a search request but no insert, delete or update requests, so
             // member rows are changed only by the ban toggle in this template.
-            memberslp = new MembersListPage(Res.Members, App.si, backEndGetrequest, nulcontrol,
+            memberslp = new MembersListPage(Res.Members, App.si, backEndGetrequest, itemTemplate,
                 typeof(Core.Member), "", 3, 10, backEndSearchRequest, null, null, null, false, false, null, false, null, null,
                 null, "", false,
                  null, null, null, false, false, null, "", false, null, false, false, true, false, null, false, null,

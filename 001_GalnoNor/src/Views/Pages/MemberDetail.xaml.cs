@@ -15,7 +15,7 @@ namespace GalnoNor.Views.Pages
     {
         ValvolioRadiusAndBorderImage image1;
         Image imageBack;
-        bool IsSocial, IsWhoAmI;
+        bool IsWhoAmI, IsSocial;
         /// <summary>
         /// Shared row counter for grid1. Each added child gets a new RowDefinition and is placed at
         /// the current value, which is then incremented, so the counter always equals the number of
@@ -33,7 +33,7 @@ namespace GalnoNor.Views.Pages
                 IsBusy = true;
                 loadingGridControl1.ParentContentPage = this;
                 loadingGridControl1.ActivityIndicatorText = Language.Res.PleaseWait;
-                IsSocial = IsWhoAmI = false;
+                IsWhoAmI = IsSocial = false;
                 image1 = new ValvolioRadiusAndBorderImage();
                 // The literal text "null" is treated the same as a missing image, and the default
                 // profile icon is shown.
@@ -56,7 +56,7 @@ namespace GalnoNor.Views.Pages
                 FirstLetterColorfulLabel name = new FirstLetterColorfulLabel(member.Name);
                 name.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
                 name.HorizontalOptions = LayoutOptions.Center;
-                grid1.RowDefinitions.Add(getRowHeight50());
+                grid1.RowDefinitions.Add(getRowHeight40());
                 grid1.Children.Add(name, 0, rowNumber++);
 
                 newValvolioTitleLabel(Language.Res.PhoneNumber, grid1, ref rowNumber);
@@ -70,7 +70,7 @@ namespace GalnoNor.Views.Pages
                 newValvolioTextLabel(Language.Res.Male.Equals(member.Gender) ? Language.Res.Male : Language.Res.Female, grid1, ref rowNumber);
 
                 newValvolioTitleLabel(Language.Res.Level, grid1, ref rowNumber);
-                newValvolioTextLabel(getMemberDisplayName(member.Level), grid1, ref rowNumber);
+                newValvolioTextLabel(getLevelDisplayName(member.Level), grid1, ref rowNumber);
 
                 newValvolioTitleLabel(Language.Res.Certificated, grid1, ref rowNumber);
                 // Any value other than Res.Yes, none included, is shown as No.
@@ -79,8 +79,8 @@ namespace GalnoNor.Views.Pages
                 // Both lookups start without waiting. Each one, when done, sets its own flag and
                 // then checks the other's. Whichever finishes second adds the back button and
                 // clears IsBusy, so this happens once, after both answers.
-                getMemberWhoAmIAsync(member);
                 getMemberSocialNetWorkAsync(member);
+                getMemberWhoAmIAsync(member);
             }
             catch
             {
@@ -90,7 +90,7 @@ namespace GalnoNor.Views.Pages
         }
 
 
-        private async void getMemberSocialNetWorkAsync(Member member)
+        private async void getMemberWhoAmIAsync(Member member)
         {
             try
             {
@@ -101,7 +101,7 @@ namespace GalnoNor.Views.Pages
                 {
                     lock (this)
                     {
-                        IsSocial = true;
+                        IsWhoAmI = true;
                     }
                 });
                 // Info that is empty or only whitespace adds no rows.
@@ -122,7 +122,7 @@ namespace GalnoNor.Views.Pages
                 {
                     lock (this)
                     {
-                        if (IsWhoAmI)
+                        if (IsSocial)
                         {
                             setupBackImage();
                             IsBusy = false;
@@ -135,7 +135,7 @@ namespace GalnoNor.Views.Pages
             });
         }
 
-        private async void getMemberWhoAmIAsync(Member member)
+        private async void getMemberSocialNetWorkAsync(Member member)
         {
             try
             {
@@ -146,7 +146,7 @@ namespace GalnoNor.Views.Pages
                     {
                         lock (this)
                         {
-                            IsWhoAmI = true;
+                            IsSocial = true;
                         }
                     }
                     catch
@@ -192,7 +192,7 @@ namespace GalnoNor.Views.Pages
             catch
             {
             }
-            // This only goes ahead if the other lookup has already set IsSocial. Otherwise that
+            // This only goes ahead if the other lookup has already set IsWhoAmI. Otherwise that
             // lookup adds the back button when it completes.
             Device.BeginInvokeOnMainThread(() =>
             {
@@ -200,7 +200,7 @@ namespace GalnoNor.Views.Pages
                 {
                     lock (this)
                     {
-                        if (IsSocial)
+                        if (IsWhoAmI)
                         {
                             setupBackImage();
                             IsBusy = false;
@@ -269,7 +269,7 @@ namespace GalnoNor.Views.Pages
         /// <summary>
         /// Levels 1 to 4 map to localized names. Any other value shows an empty string.
         /// </summary>
-        private string getMemberDisplayName(sbyte level)
+        private string getLevelDisplayName(sbyte level)
         {
             string display = string.Empty;
             try
@@ -294,11 +294,7 @@ namespace GalnoNor.Views.Pages
             return display;
         }
 
-        /// <summary>
-        /// The name says 50, but the row height returned is 40. It is used for every title, text
-        /// and back-button row.
-        /// </summary>
-        RowDefinition getRowHeight50()
+        RowDefinition getRowHeight40()
         {
             return new RowDefinition { Height = 40 };
         }
@@ -318,7 +314,7 @@ namespace GalnoNor.Views.Pages
             {
                 FirstLetterColorfulBoldLabel label = new FirstLetterColorfulBoldLabel(text);
                 label.VerticalOptions = LayoutOptions.End;
-                grid.RowDefinitions.Add(getRowHeight50());
+                grid.RowDefinitions.Add(getRowHeight40());
                 grid.Children.Add(label, 0, rowNumber++);
             }
             catch { }
@@ -335,7 +331,7 @@ namespace GalnoNor.Views.Pages
                 ValvolioTextLabel label = new ValvolioTextLabel();
                 label.Text = text;
                 label.VerticalOptions = LayoutOptions.Center;
-                grid.RowDefinitions.Add(getRowHeight50());
+                grid.RowDefinitions.Add(getRowHeight40());
                 grid.Children.Add(label, 0, rowNumber++);
             }
             catch { }
@@ -353,7 +349,7 @@ namespace GalnoNor.Views.Pages
                 imageBack.Source = "backicon.png";
                 imageBack.Margin = 3;
                 GalnoNor.NewControls.Methods.addTapGestureRecognizerReturnBack(imageBack, Navigation);
-                grid1.RowDefinitions.Add(getRowHeight50());
+                grid1.RowDefinitions.Add(getRowHeight40());
                 grid1.Children.Add(imageBack, 0, rowNumber++);
             }
             catch { }

@@ -80,8 +80,8 @@ namespace GalnoNor.Views.Pages
                                 try
                                 {
                                     string gender = getGender();
-                                    var userPostman = await App.Postman().sendPackage(newRecoursePackage(textBox3.Text.Trim(), textBox2.Text.Trim(), textBox1.Text.Trim(), textBox4.Text.Trim(), gender));
-                                    if (Methods.IsNotResponseNullOrContainerNull(userPostman) && userPostman.AffectedRows > 0)
+                                    var response = await App.Postman().sendPackage(newRecoursePackage(textBox3.Text.Trim(), textBox2.Text.Trim(), textBox1.Text.Trim(), textBox4.Text.Trim(), gender));
+                                    if (Methods.IsNotResponseNullOrContainerNull(response) && response.AffectedRows > 0)
                                     {
                                         this.RegisterToShareNameEmailGsm(this.textBox1.Text.Trim(), this.textBox2.Text.Trim(), this.textBox3.Text.Trim());
                                         Methods.popUpAlertInformation(this, Res.SubscribedRequestSent);
@@ -152,10 +152,10 @@ namespace GalnoNor.Views.Pages
 
         private Request newRecoursePackage(string gsm,string email, string name, string password,string gender)
         {
-            int externalUserTransRequest = 13;
+            int ownerId = 13;
 
             var bindings = new Dictionary<string, object>();
-            bindings.Add("_Owner", externalUserTransRequest);
+            bindings.Add("_Owner", ownerId);
             gsm = Methods.convertPhoneNumber(gsm);
             bindings.Add("GSM", gsm);
             bindings.Add("email", email);
