@@ -193,8 +193,8 @@ namespace GalnoNor.Views.Pages
                     {
                         if (ItemType == typeof(Announcement))
                         {
-                            ObservableCollection<Announcement> aa = Methods.addItemForGenericClassFromResponse<Announcement>(res);
-                            foreach (Announcement item in aa)
+                            ObservableCollection<Announcement> announcements = Methods.addItemForGenericClassFromResponse<Announcement>(res);
+                            foreach (Announcement item in announcements)
                             {
                                 // Skips empty names and the literal text "null" as well as a null
                                 // reference.

@@ -115,8 +115,8 @@ namespace GalnoNor.Views.Pages
 			{
 				// This happens if the first load returned nothing. Polling then retries the first
 				// page instead of asking for new messages.
-				var ths = (ObservableCollection<Simple_Message>)items;
-				if (ths.Count == 0)
+				var messages = (ObservableCollection<Simple_Message>)items;
+				if (messages.Count == 0)
 				{
 					getfirstItems();
 				}
@@ -127,7 +127,7 @@ namespace GalnoNor.Views.Pages
 					// The newest server message decides where polling resumes. Group messages and
 					// items still InLocal are skipped, because their _Id does not come from the
 					// server.
-					var son = ths.Where(k => k._Group == 0 && k.Status != "InLocal")
+					var son = messages.Where(k => k._Group == 0 && k.Status != "InLocal")
 						.OrderByDescending(x => x._Id).FirstOrDefault();
 
 					if (son != null)
@@ -136,7 +136,7 @@ namespace GalnoNor.Views.Pages
 						// Otherwise new messages are fetched after the newest _Id.
 						if (son.From == gönderenÜyeId && son.To == gönderilenÜyeId)
 						{
-							var son2 = ths.Where(k => k._Group == 0 && k.From == gönderenÜyeId && k.To == gönderilenÜyeId && k.Status == "Pending")
+							var son2 = messages.Where(k => k._Group == 0 && k.From == gönderenÜyeId && k.To == gönderilenÜyeId && k.Status == "Pending")
 								.OrderBy(x => x._Id).FirstOrDefault();
 
 							if (son2 != null)
@@ -173,15 +173,15 @@ namespace GalnoNor.Views.Pages
 				if (rs.IsNotResponseNullOrContainerNull())
 				{
 					bool add = false;
-					var ths = (ObservableCollection<Simple_Message>)items;
+					var messages = (ObservableCollection<Simple_Message>)items;
 
-					object nT = null;
-					NewControls.SpecificForProject.newObservableCollection(ref nT, ItemType);
-					NewControls.SpecificForProject.fillItemsObservableCollection(rs, ref nT, ItemType);
+					object newItems = null;
+					NewControls.SpecificForProject.newObservableCollection(ref newItems, ItemType);
+					NewControls.SpecificForProject.fillItemsObservableCollection(rs, ref newItems, ItemType);
 
-					foreach (var item in ((ObservableCollection<Simple_Message>)nT))
+					foreach (var item in ((ObservableCollection<Simple_Message>)newItems))
 					{
-						var exItem = ths.FirstOrDefault(c => c._Id == item._Id);
+						var exItem = messages.FirstOrDefault(c => c._Id == item._Id);
 
 						if (exItem != null)
 						{
@@ -400,12 +400,12 @@ namespace GalnoNor.Views.Pages
 			bindings.Add("From", fromIds);
 			bindings.Add("To", toIds);
 
-			string[] tmp = { "_Id" };
+			string[] orderFields = { "_Id" };
 
 			Dictionary<string, object> container = new Dictionary<string, object> { };
 			container.Add("SessionKey", App.vt.getUser().SessionKey);
 			container.Add("Bindings", bindings);
-			container.Add("OrderFields", tmp);
+			container.Add("OrderFields", orderFields);
 			container.Add("OrderDirection", 1);
 			container.Add("Offset", 0);
 			container.Add("Count", WillWantItemCount);

@@ -398,9 +398,9 @@ namespace GalnoNor.Views.Pages {
                         // If the older rows are put in front, the previous first item now sits at
                         // index new count minus old count. For example, 15 held plus 15 fetched
                         // gives 30 - 15 = 15.
-                        var ss = ((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items).Count;
+                        var total = ((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items).Count;
 
-                        gotoScroll(((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items)[ss - oldTotalItem]);
+                        gotoScroll(((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items)[total - oldTotalItem]);
                     }
 
                     this.IsPost = false;

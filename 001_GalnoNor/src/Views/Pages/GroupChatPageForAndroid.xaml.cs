@@ -197,22 +197,22 @@ namespace GalnoNor.Views.Pages
 
         Request getSimpleMessageRequest()
         {
-            int f = 0, t = 0;
+            int fromId = 0, toId = 0;
 
-            Dictionary<string, object> n = new Dictionary<string, object>();
-            n.Add("_Owner", 13);
-            n.Add("_Group", groupId);
+            Dictionary<string, object> bindings = new Dictionary<string, object>();
+            bindings.Add("_Owner", 13);
+            bindings.Add("_Group", groupId);
 
-            int[] fromDatabase = { f, t };
-            int[] toDatabase = { t, f };
-            n.Add("From", fromDatabase);
-            n.Add("To", toDatabase);
+            int[] fromIds = { fromId, toId };
+            int[] toIds = { toId, fromId };
+            bindings.Add("From", fromIds);
+            bindings.Add("To", toIds);
 
             string[] orderFields = { "_Id" }; int orderDirection = 1; int offSet = 0; int count = WillWantItemCount;
             Dictionary<string, object> parameters = new Dictionary<string, object>()
             {
                 {"SessionKey", App.vt.getUser().SessionKey },
-                {"Bindings", n },
+                {"Bindings", bindings },
                 {"OrderFields", orderFields },
                 {"OrderDirection", orderDirection },
                 {"Offset", offSet },
@@ -243,8 +243,8 @@ namespace GalnoNor.Views.Pages
 
                 NewControls.Methods.playMp3Sound(Mp3Sounds.SendMessageSound);
 
-                int f = 0, t = 0;
-                messageWillSend = new Simple_Message { _Id = 0, _Owner = 13, Status = "Readed", SendTime = Methods.General.getServerDate(), ReadTime = Methods.General.getServerDate(), Text = textBox1.Text.Trim(), _Group = groupId, From = f, To = t };
+                int fromId = 0, toId = 0;
+                messageWillSend = new Simple_Message { _Id = 0, _Owner = 13, Status = "Readed", SendTime = Methods.General.getServerDate(), ReadTime = Methods.General.getServerDate(), Text = textBox1.Text.Trim(), _Group = groupId, From = fromId, To = toId };
                 sendMessageAsync(messageWillSend);
             }
             catch { }

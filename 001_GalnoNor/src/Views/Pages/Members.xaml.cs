@@ -46,15 +46,15 @@ namespace GalnoNor.Views.Pages
 
             string[] orderFields = { "_Id" };
 
-            Dictionary<string, object> rDatas = new Dictionary<string, object>();
+            Dictionary<string, object> container = new Dictionary<string, object>();
             // Each request carries the current user's session key.
-            rDatas.Add("SessionKey", App.vt.getUser().SessionKey);
-            rDatas.Add("Bindings", bindings);
-            rDatas.Add("OrderFields", orderFields);
-            rDatas.Add("OrderDirection", 1);
-            rDatas.Add("Offset", 0);
-            rDatas.Add("Count", 10);
-            return new Request(248415494, rDatas);
+            container.Add("SessionKey", App.vt.getUser().SessionKey);
+            container.Add("Bindings", bindings);
+            container.Add("OrderFields", orderFields);
+            container.Add("OrderDirection", 1);
+            container.Add("Offset", 0);
+            container.Add("Count", 10);
+            return new Request(248415494, container);
         }
         #endregion
 
@@ -70,10 +70,10 @@ namespace GalnoNor.Views.Pages
             // becomes "No".
             bindings.Add("Banned", me.Banned.Equals("No") ? "Yes" : "No");
 
-            Dictionary<string, object> rDatas = new Dictionary<string, object>();
-            rDatas.Add("SessionKey", App.vt.getUser().SessionKey);
-            rDatas.Add("Bindings", bindings);
-            return new Request(248414726, rDatas);
+            Dictionary<string, object> container = new Dictionary<string, object>();
+            container.Add("SessionKey", App.vt.getUser().SessionKey);
+            container.Add("Bindings", bindings);
+            return new Request(248414726, container);
         }
         #endregion
 
@@ -81,7 +81,7 @@ namespace GalnoNor.Views.Pages
         /// Builds one member row. Each call creates fresh controls, so the sender comparisons in
         /// the handler only match views of this row.
         /// </summary>
-        object wb()
+        object createMemberRow()
         {
             Grid grid = new Grid();
 
@@ -119,11 +119,11 @@ namespace GalnoNor.Views.Pages
                         // The shared recognizer is the only one added to each view, so index 0
                         // always holds it.
                         me = (((Image)s).GestureRecognizers[0] as TapGestureRecognizer).CommandParameter as Member;
-                        Response bres = await App.Postman().sendPackage(banMember(me));
+                        Response banResponse = await App.Postman().sendPackage(banMember(me));
                         // The local state and icon change only when the server reports at least
                         // one affected row, so a failed request leaves the row showing its old
                         // state.
-                        if (Methods.IsNotResponseNullOrContainerNull(bres) && bres.AffectedRows > 0)
+                        if (Methods.IsNotResponseNullOrContainerNull(banResponse) && banResponse.AffectedRows > 0)
                         {
                             // This tests the value from before the request, mirroring the toggle
                             // sent in banMember.

@@ -22,7 +22,7 @@ namespace GalnoNor.Views.Pages
 				var recourseRequest = this.getRecourses();
 				var itemTemplate = new DataTemplate(() =>
 				{
-					var bai = new BaseActivityIndicator();
+					var activityIndicator = new BaseActivityIndicator();
 					var confirmImage = new Image() { Source = "confirmicon.png" } ;
 					confirmImage.Margin = 5;
 					var rejectImage = new Image() { Source = "rejectedicon.png" };
@@ -34,13 +34,13 @@ namespace GalnoNor.Views.Pages
 						var IsAddMember = false;
 						confirmImage.Opacity = 0;
 						rejectImage.Opacity = 0;
-						bai.IsRunning = true;
+						activityIndicator.IsRunning = true;
 
-						var re = ((s as Image).GestureRecognizers[0] as TapGestureRecognizer).CommandParameter as Recourse;
+						var recourse = ((s as Image).GestureRecognizers[0] as TapGestureRecognizer).CommandParameter as Recourse;
 
 						if (confirmImage.Equals(s))
 						{
-							var responseFromAddMember = await App.Postman().sendPackage(this.addMember(re));
+							var responseFromAddMember = await App.Postman().sendPackage(this.addMember(recourse));
 							if (NewControls.Methods.IsNotResponseNullOrContainerNull(responseFromAddMember) &&
 								responseFromAddMember.AffectedRows > 0)
 							{
@@ -50,17 +50,17 @@ namespace GalnoNor.Views.Pages
 
 						if((confirmImage.Equals(s) && IsAddMember) || rejectImage.Equals(s))
 						{
-							var responseFromDeleteRecourse = await App.Postman().sendPackage(this.deleteRecourse(re._Id));
+							var responseFromDeleteRecourse = await App.Postman().sendPackage(this.deleteRecourse(recourse._Id));
 							if (NewControls.Methods.IsNotResponseNullOrContainerNull(responseFromDeleteRecourse) &&
 								responseFromDeleteRecourse.AffectedRows > 0)
 							{
 								listViewAndActivityIndicator.simpleListViewAndActivityIndicator.listView.IsLoadItems = false;
-								listViewAndActivityIndicator.RemoveItem(re);
+								listViewAndActivityIndicator.RemoveItem(recourse);
 							}
 						}
 
 
-						bai.IsRunning = false;
+						activityIndicator.IsRunning = false;
 						confirmImage.Opacity = 1;
 						rejectImage.Opacity = 1;
 
@@ -80,7 +80,7 @@ namespace GalnoNor.Views.Pages
 					grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = 30 });
 					grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
 					grid.Children.Add(confirmImage, 0, 0);
-					grid.Children.Add(bai, 1, 0);
+					grid.Children.Add(activityIndicator, 1, 0);
 					grid.Children.Add(rejectImage, 2, 0);
 
 					var name = new FirstLetterColorfulBoldLabel("");
