@@ -121,7 +121,7 @@ namespace GalnoNor.NewControls
                             {
                                 if (!await FileManager.fileExists("BigImage", item.Image))
                                 {
-                                    string b = await FileManager.saveFileFromUrl(String.Format("http://" + Helpers.Settings.ServerAddress + "/gallery/Images/{0}", item.Image), "BigImage");
+                                    await FileManager.saveFileFromUrl(String.Format("http://" + Helpers.Settings.ServerAddress + "/gallery/Images/{0}", item.Image), "BigImage");
                                 }
                             }
                         }

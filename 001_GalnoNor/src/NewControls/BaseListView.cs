@@ -241,7 +241,7 @@ namespace GalnoNor.NewControls
                                     // A file already saved under "BigImage" is not fetched again.
                                     if (!await FileManager.fileExists("BigImage", item.Image))
                                     {
-                                        string b = await FileManager.saveFileFromUrl(String.Format("http://" + Helpers.Settings.ServerAddress + "/gallery/Images/{0}", item.Image), "BigImage");
+                                        await FileManager.saveFileFromUrl(String.Format("http://" + Helpers.Settings.ServerAddress + "/gallery/Images/{0}", item.Image), "BigImage");
                                     }
                                 }
                             }
@@ -261,7 +261,7 @@ namespace GalnoNor.NewControls
                             {
                                 if (!await FileManager.fileExists("BigImage", item.Image))
                                 {
-                                    string b = await FileManager.saveFileFromUrl(String.Format("http://" + Helpers.Settings.ServerAddress + "/gallery/Images/Thumbnails/{0}", item.Image), "BigImage");
+                                    await FileManager.saveFileFromUrl(String.Format("http://" + Helpers.Settings.ServerAddress + "/gallery/Images/Thumbnails/{0}", item.Image), "BigImage");
                                 }
                             }
                         }

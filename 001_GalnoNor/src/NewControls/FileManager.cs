@@ -176,9 +176,7 @@ namespace GalnoNor.NewControls
                     await createFolder(folderName);
 
 
-                    var filePath = await saveStreamToFile(fileStream, folderName, fileName);
-
-                    return filePath;
+                    return await saveStreamToFile(fileStream, folderName, fileName);
                 }
             }
 
@@ -197,10 +195,7 @@ namespace GalnoNor.NewControls
                 var folder2 = await rootFolder.GetFolderAsync(folder);
 
 
-                var requestedFile2 = await folder2.GetFileAsync(file);
-
-
-                requestedFile = requestedFile2;
+                requestedFile = await folder2.GetFileAsync(file);
             }
 
 
@@ -238,8 +233,7 @@ namespace GalnoNor.NewControls
             if (exists)
             {
                 IFile requestedFile = await getFileFromFolder(folderName, fileName);
-                string readText = await requestedFile.ReadAllTextAsync();
-                return readText;
+                return await requestedFile.ReadAllTextAsync();
 
             }
             else
@@ -379,8 +373,7 @@ namespace GalnoNor.NewControls
                
 
 
-                var mf2 = await media.PickPhotoAsync();
-                mf = mf2;
+                mf = await media.PickPhotoAsync();
                 if (mf == null)
                 { return null; }
 

@@ -35,8 +35,7 @@ namespace GalnoNor.NewControls
 					};
                 baseStackLayout.Children.Add(baseActivityIndicator);
                 baseStackLayout.Children.Add(baseLabel);
-                StackLayout com = baseStackLayout;
-                loadingGrid.Children.Add(com);
+                loadingGrid.Children.Add(baseStackLayout);
             }
             catch
             {

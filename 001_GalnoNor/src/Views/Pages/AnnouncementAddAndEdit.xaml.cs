@@ -341,7 +341,7 @@ namespace GalnoNor.Views.Pages
                             if (await NewControls.FileManager.fileExists("BigImage", this.announcement.Image))
                             {
                                 Stream img= await (await NewControls.FileManager.getFileFromFolder("BigImage", this.announcement.Image)).OpenAsync(PCLStorage.FileAccess.Read);
-                                bool response = await NewControls.FileManager.uploadImage("BigImage", this.announcement.Image, "http://" + Helpers.Settings.ServerAddress + "/app/Mobile/__upload.php", "Image", img);
+                                await NewControls.FileManager.uploadImage("BigImage", this.announcement.Image, "http://" + Helpers.Settings.ServerAddress + "/app/Mobile/__upload.php", "Image", img);
                             }
                         }
 

@@ -40,9 +40,8 @@ namespace GalnoNor.Views.Pages
                 CurrentPage = pa;
                 Title = title;
                 this.categoryId = categoryId;
-                Request r = getAnnouncementOfCategory();
                 Postman = App.Postman();
-                ListRequest = r;
+                ListRequest = getAnnouncementOfCategory();
                 ItemType = typeof(Announcement);
                 IsHasImage = true;
                 IsSaveDataBase = true;

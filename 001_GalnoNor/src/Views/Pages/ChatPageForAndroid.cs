@@ -478,7 +478,7 @@ namespace GalnoNor.Views.Pages
 			{
 				try
 				{
-					var rs = await App.Postman().sendPackage(doMessageReadedRequest());
+					await App.Postman().sendPackage(doMessageReadedRequest());
 				}
 				catch (Exception)
 				{}

@@ -564,7 +564,7 @@ namespace GalnoNor.Views.Pages {
                 try {
 
 
-                    var res = await App.Postman().sendPackage(doMessageReadedRequest());
+                    await App.Postman().sendPackage(doMessageReadedRequest());
 
 
                 }

@@ -185,7 +185,7 @@ namespace GalnoNor.Views.Pages
                                 // exists in the "BigImage" folder. A stale file is never
                                 // refreshed.
                                 bool isExists = await FileManager.fileExists("BigImage", classItem.Image);
-                                if (isExists == false) { string savedPath = await FileManager.saveFileFromUrl("http://" + Helpers.Settings.ServerAddress + "/app/Images/Thumbnails/" + classItem.Image, "BigImage"); }
+                                if (isExists == false) { await FileManager.saveFileFromUrl("http://" + Helpers.Settings.ServerAddress + "/app/Images/Thumbnails/" + classItem.Image, "BigImage"); }
                             }
                         }
                     }
@@ -213,8 +213,7 @@ namespace GalnoNor.Views.Pages
             Dictionary<string, object> binding = new Dictionary<string, object> { { "_Owner", 13 } };
             string[] fields = new string[] { "_Id", "Name"};
             Dictionary<string, object> dict = new Dictionary<string, object> { { "SessionKey", App.vt.getUser().SessionKey }, { "Bindings", binding },{ "Fields", fields } };
-            Request req = new Request(248430615, dict);
-            return req;
+            return new Request(248430615, dict);
         }
         #endregion AllVariables
     }

@@ -260,8 +260,7 @@ namespace GalnoNor.Views.Pages
             {
                 try
                 {
-                    Response res;
-                    res = await App.Postman().sendPackage(newMessageRequest(messageWillSend));
+                    Response res = await App.Postman().sendPackage(newMessageRequest(messageWillSend));
 
                     // The message is shown only when a response exists and at least one row was
                     // affected.

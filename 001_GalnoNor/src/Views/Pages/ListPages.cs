@@ -486,8 +486,7 @@ namespace GalnoNor.Views.Pages
                                me = ((TapGestureRecognizer)(((Image)s).GestureRecognizers[0])).CommandParameter as Member;
                               
                               
-                               var serverAnswer = await App.Postman().sendPackage(banMember(me));
-                               var response = serverAnswer;
+                               var response = await App.Postman().sendPackage(banMember(me));
                                // The local Member and the icon are flipped only when the server
                                // reports at least one affected row; otherwise the row keeps its
                                // previous state and no message is shown.

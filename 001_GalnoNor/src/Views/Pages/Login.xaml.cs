@@ -50,7 +50,6 @@ namespace GalnoNor.Views.Pages {
 
                 bool reload = true;
                 LoginResponse response = null;
-                Postman postman = new Postman();
 
                 response = await initPostman().loginPaketiGönder(SignInPackage(gsm, password));
                 if (Methods.IsNotResponseNullOrContainerNull(response)) {

@@ -175,9 +175,7 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
             _container.Add("Bindings", _bindings);
             _container.Add("Fields", _fields);
 
-            Request myRequest = new Request(248414723, _container);
-
-            return myRequest;
+            return new Request(248414723, _container);
         }
     }
 }
