@@ -4,7 +4,6 @@ namespace GalnoNor.Helpers
     {
         Owner = -1,
         Anonymous = 0,
-        Anonymities = 0,
         Member = 1
     }
 }

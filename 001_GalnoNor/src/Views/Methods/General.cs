@@ -158,7 +158,7 @@ namespace GalnoNor.Views.Methods
                 if (Device.OS == TargetPlatform.Android)
                 {
                     var memberLevel = (MemberLevel)Settings.UserLevel;
-                    if (memberLevel == MemberLevel.Anonymities)
+                    if (memberLevel == MemberLevel.Anonymous)
                     {
                         Settings.OldTotalAnnouncementCountForAnonim = Settings.TotalAnnouncementCountForAnonim;
                     }

@@ -381,7 +381,7 @@ namespace GalnoNor.Views.Pages
         {
        
             var bindings = new Dictionary<String, Object>();
-            bindings.Add("_Owner", 13); bindings.Add("Level", 1);
+            bindings.Add("_Owner", 13); bindings.Add("Level", (int)Helpers.MemberLevel.Member);
 
             // Banned must be among the fields, since the ban icon converter and the ban toggle
             // both read it; the rows and the chat page show the member's Image.
@@ -406,7 +406,7 @@ namespace GalnoNor.Views.Pages
         private static Request getSearchMembers()
         {
             var bindings = new Dictionary<String, Object>();
-            bindings.Add("_Owner", 13); bindings.Add("Level", 1);
+            bindings.Add("_Owner", 13); bindings.Add("Level", (int)Helpers.MemberLevel.Member);
            
             var newMemberBindings = new Dictionary<String, Object>();
             newMemberBindings.Add("SessionKey", App.vt.getUser().SessionKey);

@@ -139,7 +139,7 @@ namespace GalnoNor.Views.Pages {
                 Settings.SessionKey = App.vt.getUser().SessionKey;
                 Settings.MemberId = App.vt.getUser().MemberId;
                 Settings.UserLevel = Convert.ToInt32(App.vt.getUser().Level);
-                if (App.vt.getUser().Level == 0) {
+                if (App.vt.getUser().Level == (int)MemberLevel.Anonymous) {
                     Settings.Euid = App.vt.getUser().Euid;
                 }
             } catch { }
@@ -185,7 +185,7 @@ namespace GalnoNor.Views.Pages {
                 if (res.Container["Counters"] != null) {
                     Core.Counters _Counters = Methods.getItemJObjectFromObject<Core.Counters>(res.Container["Counters"]);
                     if (_Counters != null) {
-                        if (App.vt.getUser().Level == -1) {
+                        if (App.vt.getUser().Level == (int)MemberLevel.Owner) {
                             Settings.TotalRecourseCount = _Counters.RecourseCount;
                             Settings.TotalNewMessageCountForOwner = _Counters.SimpleMessageCount;
                         }
@@ -269,7 +269,7 @@ namespace GalnoNor.Views.Pages {
                         }
                         break;
                     case OpeningDirectionType.Recourse: {
-                            if (App.vt.getUser().Level == -1) {
+                            if (App.vt.getUser().Level == (int)MemberLevel.Owner) {
                                 firstPagePattern = new ValvolioNavigationPage(new Recourses());
                             } else {
                                 firstPagePattern = new ValvolioNavigationPage(new Category(Res.Home, 0));
@@ -277,7 +277,7 @@ namespace GalnoNor.Views.Pages {
                         }
                         break;
                     case OpeningDirectionType.Message: {
-                            if (App.vt.getUser().Level == -1) {
+                            if (App.vt.getUser().Level == (int)MemberLevel.Owner) {
                                 firstPagePattern = new ValvolioNavigationPage(new Chats());
                             } else {
                                 if (Device.OS == TargetPlatform.Android) {

@@ -51,7 +51,7 @@ namespace GalnoNor.Views.Pages
             {
                 // A null Level counts as 0, so a user with no level gets the guest menu. Only -1,
                 // 0 and 1 build entries; any other value gets just home plus categories.
-                var status = App.vt.getUser().Level ?? 0;
+                var userLevel = App.vt.getUser().Level ?? 0;
 
                 // A call after the user's level changed starts from no entries, so none of the
                 // earlier role's entries are left over.
@@ -60,7 +60,7 @@ namespace GalnoNor.Views.Pages
 
                 // Level -1 is the manager role: it gets member entries plus requests and, through
                 // addManagerMenus, the management block.
-                if (status == -1)
+                if (userLevel == (int)MemberLevel.Owner)
                 {
                     myProfil = new MenuItem(Res.MyProfile.ToLower(), typeof(MyProfil));
                     messages = new MenuItem(Res.Messages.ToLower(), typeof(Chats), MenuItem.MenuType.Default, Settings.TotalNewMessageCountForOwner);
@@ -68,13 +68,13 @@ namespace GalnoNor.Views.Pages
                     recourse = new MenuItem(Res.Recourses.ToLower(), typeof(Recourses), MenuItem.MenuType.Default, Settings.TotalRecourseCount);
                     exit = new MenuItem(Res.Exit.ToLower(), Exit);
                 }
-                else if (status == 0)
+                else if (userLevel == (int)MemberLevel.Anonymous)
                 {
                     customerAbout = new MenuItem(Res.CustomerAboutPageTitle.ToLower(), typeof(CustomerAbout));
                     register = new MenuItem(Res.Register.ToLower(), typeof(Register));
                     login = new MenuItem(Res.SignIn.ToLower(), typeof(Login));
                 }
-                else if (status == 1)
+                else if (userLevel == (int)MemberLevel.Member)
                 {
                     myProfil = new MenuItem(Res.MyProfile.ToLower(), typeof(MyProfil));
                     if (Device.OS == TargetPlatform.Android)
@@ -171,9 +171,9 @@ namespace GalnoNor.Views.Pages
         {
             try
             {
-                // This re-reads the user rather than reusing status, so a null Level never matches
+                // This re-reads the user rather than reusing userLevel, so a null Level never matches
                 // here and no management block is shown.
-                if (App.vt.getUser().Level == -1)
+                if (App.vt.getUser().Level == (int)MemberLevel.Owner)
                 {
                     menuItems.Add(new MenuItem(Res.Management.ToUpper(), MenuItem.MenuType.Title));
                     // recourse is only built for level -1, so it is non-null whenever this block

@@ -164,7 +164,7 @@ namespace GalnoNor.Views.Pages
 			binding.Add("_Owner", 13);
 			binding.Add("GSM", recourse.GSM);
 			binding.Add("email", recourse.email);
-			binding.Add("Level", 1);
+			binding.Add("Level", (int)Helpers.MemberLevel.Member);
 			binding.Add("Certificated", "No");
 			binding.Add("Gender", recourse.Gender);
 			binding.Add("Name", recourse.Name);
