@@ -50,7 +50,7 @@ namespace GalnoNor.NewControls
         {
             this.HasUnevenRows = true;
             this.VerticalOptions = LayoutOptions.FillAndExpand;
-            this.ItemAppearing += this.SimpleListView_ItemAppearing;
+            this.ItemAppearing += this.BaseListView_ItemAppearing;
             this.ItemTapped += BaseListView_ItemTapped;
             this.Refreshing += BaseListView_Refreshing;
         }
@@ -85,7 +85,7 @@ namespace GalnoNor.NewControls
             
         }
         
-        public void SimpleListView_ItemAppearing(object sender, ItemVisibilityEventArgs e)
+        public void BaseListView_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
             try
             {

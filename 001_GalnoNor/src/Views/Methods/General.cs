@@ -229,14 +229,14 @@ namespace GalnoNor.Views.Methods
             {
                 if (Device.OS == TargetPlatform.iOS)
                 {
-                    var container = new Dictionary<string, object>();
-                    container.Add("Identifier", Settings.PushDeviceToken);
-                    container.Add("Provider", Settings.PushNotificationProvider);
+                    var bindings = new Dictionary<string, object>();
+                    bindings.Add("Identifier", Settings.PushDeviceToken);
+                    bindings.Add("Provider", Settings.PushNotificationProvider);
 
-                    var request_container = new Dictionary<string, object>();
-                    request_container.Add("SessionKey", App.vt.getUser().SessionKey);
-                    request_container.Add("Bindings", container);
-                    Request request = new Request(248430624, request_container);
+                    var container = new Dictionary<string, object>();
+                    container.Add("SessionKey", App.vt.getUser().SessionKey);
+                    container.Add("Bindings", bindings);
+                    Request request = new Request(248430624, container);
                     App.Postman().sendPackageNoTask(request);
                 }
             }

@@ -59,7 +59,7 @@ namespace GalnoNor.Views.Pages
 		{
 			// Raises the list's appearing handler for the item now shown, as if the list had
 			// scrolled to it.
-			listview.SimpleListView_ItemAppearing(listview, new ItemVisibilityEventArgs(currentAnnouncement));
+			listview.BaseListView_ItemAppearing(listview, new ItemVisibilityEventArgs(currentAnnouncement));
 		}
 		async void videoSettings()
 		{

@@ -118,7 +118,7 @@ namespace GalnoNor.Views.Pages
 				var messages = (ObservableCollection<Simple_Message>)items;
 				if (messages.Count == 0)
 				{
-					getfirstItems();
+					getFirstItems();
 				}
 				else
 				{
@@ -209,7 +209,7 @@ namespace GalnoNor.Views.Pages
 			{}
 		}
 
-		async void getfirstItems()
+		async void getFirstItems()
 		{
 			try
 			{

@@ -132,7 +132,7 @@ namespace GalnoNor.Views.Pages {
             try {
 
                 if (((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items).Count == 0) {
-                    getfirstItems();
+                    getFirstItems();
                 } else {
 
                     int gönderenÜyeId = 0;
@@ -207,22 +207,20 @@ namespace GalnoNor.Views.Pages {
 
                     SpecificForProject.fillItemsObservableCollection(res, ref dbItemsOrContainer, ItemType);
 
-                    // The loop variable shadows the ItemType property. Inside the loop it is the
-                    // message, not the type.
-                    foreach (GalnoNor.Core.Simple_Message ItemType in ((ObservableCollection<GalnoNor.Core.Simple_Message>)dbItemsOrContainer)) {
+                    foreach (GalnoNor.Core.Simple_Message simpleMessage in ((ObservableCollection<GalnoNor.Core.Simple_Message>)dbItemsOrContainer)) {
 
-                        var notCheckedSimpleMessage = newCollection.FirstOrDefault(c => c._Id == ItemType._Id);
+                        var notCheckedSimpleMessage = newCollection.FirstOrDefault(c => c._Id == simpleMessage._Id);
 
                         if (notCheckedSimpleMessage != null) {
 
-                            notCheckedSimpleMessage.Status = ItemType.Status;
+                            notCheckedSimpleMessage.Status = simpleMessage.Status;
 
                         }
                         else {
 
-                            this.items.insertItem(ItemType, typeof(GalnoNor.Core.Simple_Message));
+                            this.items.insertItem(simpleMessage, typeof(GalnoNor.Core.Simple_Message));
 
-                            gotoScroll(ItemType);
+                            gotoScroll(simpleMessage);
 
                             added = true;
 
@@ -245,17 +243,17 @@ namespace GalnoNor.Views.Pages {
 
         }
 
-        private async void getfirstItems() {
+        private async void getFirstItems() {
 
             try {
 
 
 
-                Request co = this.ListRequest;
-                co.Container["Offset"] = 0;
-                co.Container["Count"] = this.WillWantItemCount;
+                Request request = this.ListRequest;
+                request.Container["Offset"] = 0;
+                request.Container["Count"] = this.WillWantItemCount;
 
-                var res = await this.Postman.sendPackage(co);
+                var res = await this.Postman.sendPackage(request);
 
                 SpecificForProject.reverseFillItemsObservableCollection(res, ref this.items, this.ItemType);
 
@@ -316,10 +314,10 @@ namespace GalnoNor.Views.Pages {
 
                 this.IsBusy = true;
 
-                Request co = this.ListRequest;
-                co.Container["Offset"] = 0;
-                co.Container["Count"] = this.WillWantItemCount;
-                var res = await this.Postman.sendPackage(co);
+                Request request = this.ListRequest;
+                request.Container["Offset"] = 0;
+                request.Container["Count"] = this.WillWantItemCount;
+                var res = await this.Postman.sendPackage(request);
 
                 // Same end-of-history rule as in loadItems: fewer rows than asked for means there
                 // is nothing older. Without a reply the list stays empty and polling asks for the
@@ -377,12 +375,12 @@ namespace GalnoNor.Views.Pages {
                     // looking at once older rows are added.
                     int oldTotalItem = ((ObservableCollection<GalnoNor.Core.Simple_Message>)this.items).Count;
 
-                    Request co = this.ListRequest;
+                    Request request = this.ListRequest;
                     // The offset equals the rows already held, so each page continues where the
                     // last one ended. Messages that arrived by polling also shift this offset.
-                    co.Container["Offset"] = this.items.countObservableCollection(this.ItemType);
-                    co.Container["Count"] = this.WillWantItemCount;
-                    var res = await this.Postman.sendPackage(co);
+                    request.Container["Offset"] = this.items.countObservableCollection(this.ItemType);
+                    request.Container["Count"] = this.WillWantItemCount;
+                    var res = await this.Postman.sendPackage(request);
 
                     // A short page, such as 9 rows when 15 were asked for, means no older messages
                     // remain. Paging stops for good.
@@ -422,8 +420,8 @@ namespace GalnoNor.Views.Pages {
                 try {
 
                     if (IsSaveDataBase) {
-                        foreach (var ItemType in res.addItemForGenericClassFromResponse<Simple_Message>()) {
-                            App.vt.addSimple_Message(ItemType);
+                        foreach (var simpleMessage in res.addItemForGenericClassFromResponse<Simple_Message>()) {
+                            App.vt.addSimple_Message(simpleMessage);
                         }
                     }
 

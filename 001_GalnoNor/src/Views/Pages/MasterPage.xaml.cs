@@ -128,14 +128,14 @@ namespace GalnoNor.Views.Pages
                 {
                     if(item._Parent == 0)
                     {
-                        string name0 = item.Name.ToLower();
+                        string categoryName = item.Name.ToLower();
                         // The lowered name is also passed as the title to the Category page, so
                         // the page shows it in lower case.
-                        menuItems.Add(new MenuItem(name0, MenuCategoryAction(typeof(Category), name0, item._Id)));
+                        menuItems.Add(new MenuItem(categoryName, MenuCategoryAction(typeof(Category), categoryName, item._Id)));
                         foreach (Core.Category subItem in App.vt.getAllCategory().Where(c => c._Parent == item._Id))
                         {
-                            string name1 = string.Format("{0}", subItem.Name.ToLower());
-                            menuItems.Add(new MenuItem(name1, MenuCategoryAction(typeof(Category), name1, subItem._Id), MenuItem.MenuType.DropDown));
+                            string subCategoryName = subItem.Name.ToLower();
+                            menuItems.Add(new MenuItem(subCategoryName, MenuCategoryAction(typeof(Category), subCategoryName, subItem._Id), MenuItem.MenuType.DropDown));
                         }
                     }
 

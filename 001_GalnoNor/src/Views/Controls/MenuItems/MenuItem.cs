@@ -164,10 +164,10 @@ namespace GalnoNor.Views.Controls.MenuItems
             command = new Command((t) =>
             {
                 try { 
-                    var _obj = (ContentPage)Activator.CreateInstance(contentPageType);
+                    var page = (ContentPage)Activator.CreateInstance(contentPageType);
 
                     // A new navigation page starts the detail with its own back stack.
-                    App.valvolioMDPage.Detail = new ValvolioNavigationPage(_obj);
+                    App.valvolioMDPage.Detail = new ValvolioNavigationPage(page);
                     App.valvolioMDPage.IsPresented = false;
                 }
                 catch
@@ -190,14 +190,14 @@ namespace GalnoNor.Views.Controls.MenuItems
             command = new Command((t) =>
             {
                 try { 
-                    var _obj = (ContentPage)Activator.CreateInstance(contentPageType, new Object[] { objects[0], objects[1], objects[2], objects[3]});
+                    var page = (ContentPage)Activator.CreateInstance(contentPageType, new Object[] { objects[0], objects[1], objects[2], objects[3]});
                     switch (pageOpeningType)
                     {
                         // Push and PushModal use this item's own Navigation and are not awaited;
                         // the menu closes in every case.
-                        case PageOpeningType.Push: Navigation.PushAsync(_obj); break;
-                        case PageOpeningType.NavigationPage: App.valvolioMDPage.Detail = new ValvolioNavigationPage(_obj); break;
-                        case PageOpeningType.PushModal: Navigation.PushModalAsync(_obj); break;
+                        case PageOpeningType.Push: Navigation.PushAsync(page); break;
+                        case PageOpeningType.NavigationPage: App.valvolioMDPage.Detail = new ValvolioNavigationPage(page); break;
+                        case PageOpeningType.PushModal: Navigation.PushModalAsync(page); break;
                     }
                     App.valvolioMDPage.IsPresented = false;
                 }
