@@ -250,11 +250,11 @@ namespace GalnoNor.NewControls
                     SpecificForProject.setListViewItemsSourceObservableCollection(searchItems, ItemType, listView);
                     // This is the same Request object as SearchRequest, so PartialName stays set
                     // on it for later searches.
-                    Request newSearchRequest = SearchRequest;
+                    Request searchRequest = SearchRequest;
                     // Wrapped for a contains match, e.g. "abc" becomes "%abc%".
-                    newSearchRequest.Container["PartialName"] = string.Format("%{0}%", partialName);
+                    searchRequest.Container["PartialName"] = string.Format("%{0}%", partialName);
                     int search = ++searchCount;
-                    Response response = await postman.sendPackage(newSearchRequest);
+                    Response response = await postman.sendPackage(searchRequest);
                     // A reply to an earlier keystroke is dropped once a newer search has started;
                     // the newer one fills the list and ends IsPost.
                     if (search != searchCount)
@@ -409,10 +409,10 @@ namespace GalnoNor.NewControls
                 //尚在執行了讀入初始資料流程則先專出loding畫面
                 IsBusy = true;
                 //初始化貼出要求
-                Request newListRequest = ListRequest;
-                newListRequest.Container["Offset"] = 0;
-                newListRequest.Container["Count"] = WillWantItemCount;
-                Response response = await postman.sendPackage(newListRequest);
+                Request listRequest = ListRequest;
+                listRequest.Container["Offset"] = 0;
+                listRequest.Container["Count"] = WillWantItemCount;
+                Response response = await postman.sendPackage(listRequest);
                 //確認所回傳的項目是否為最後一個項目，是則禁止後面要求項目的動作
                 if (response.AffectedRows < WillWantItemCount)
                 {
@@ -440,12 +440,12 @@ namespace GalnoNor.NewControls
                     //使用IsPost重要且特別的原因為IsBusy被使用於第一次讀取原始畫面資料的時候
                     IsPost = true;
                     //貼送出讀取下一項Item的請求
-                    Request newListRequest = ListRequest;
+                    Request listRequest = ListRequest;
                     // The next page starts at the number of rows already loaded: with 20 rows the
                     // offset is 20.
-                    newListRequest.Container["Offset"] = SpecificForProject.countObservableCollection(items, ItemType);
-                    newListRequest.Container["Count"] = WillWantItemCount;
-                    Response response = await postman.sendPackage(newListRequest);
+                    listRequest.Container["Offset"] = SpecificForProject.countObservableCollection(items, ItemType);
+                    listRequest.Container["Count"] = WillWantItemCount;
+                    Response response = await postman.sendPackage(listRequest);
                     //確認所回傳的項目是否為最後一個項目，是則禁止後面要求項目的動作
                     if (response.AffectedRows < WillWantItemCount)
                     {

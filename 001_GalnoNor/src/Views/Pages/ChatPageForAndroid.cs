@@ -213,10 +213,10 @@ namespace GalnoNor.Views.Pages
 		{
 			try
 			{
-				var ListRequest = this.ListRequest;
-				ListRequest.Container["Offset"] = 0;
-				ListRequest.Container["Count"] = WillWantItemCount;
-				var rs = await Postman.sendPackage(ListRequest);
+				var request = this.ListRequest;
+				request.Container["Offset"] = 0;
+				request.Container["Count"] = WillWantItemCount;
+				var rs = await Postman.sendPackage(request);
 				// Server order is by _Id; the reversed fill is what puts the newest message at the
 				// bottom.
 				NewControls.SpecificForProject.reverseFillItemsObservableCollection(rs, ref items, ItemType);
@@ -262,10 +262,10 @@ namespace GalnoNor.Views.Pages
 				NewControls.SpecificForProject.setListViewItemsSourceObservableCollection(items, ItemType, listView1);
 
 				IsBusy = true;
-				var ListRequest = this.ListRequest;
-				ListRequest.Container["Offset"] = 0;
-				ListRequest.Container["Count"] = WillWantItemCount;
-				var rs = await Postman.sendPackage(ListRequest);
+				var request = this.ListRequest;
+				request.Container["Offset"] = 0;
+				request.Container["Count"] = WillWantItemCount;
+				var rs = await Postman.sendPackage(request);
 				// Same last-page rule as in loadItems: a first page shorter than 15 rows means the
 				// whole conversation is loaded. Without a reply the list stays empty and polling
 				// asks for the first page again.
@@ -314,12 +314,12 @@ namespace GalnoNor.Views.Pages
 				{
 					IsPost = true;
 					int oldTotalItem = ((ObservableCollection<Simple_Message>)items).Count;
-					var ListRequest = this.ListRequest;
+					var request = this.ListRequest;
 					// The offset equals the number of items already loaded. With 30 shown and
 					// WillWantItemCount 15, this asks for rows 30 to 44.
-					ListRequest.Container["Offset"] = NewControls.SpecificForProject.countObservableCollection(items, ItemType);
-					ListRequest.Container["Count"] = WillWantItemCount;
-					var rs = await Postman.sendPackage(ListRequest);
+					request.Container["Offset"] = NewControls.SpecificForProject.countObservableCollection(items, ItemType);
+					request.Container["Count"] = WillWantItemCount;
+					var rs = await Postman.sendPackage(request);
 
 					// A short page (fewer than WillWantItemCount rows) means the server has no
 					// older messages, so paging stops for good.
