@@ -4,6 +4,7 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
     using NewControls;
     using System;
     using System.Collections.Generic;
+    using System.Reflection;
     using Rg.Plugins.Popup.Extensions;
     using Xamarin.Forms;
 
@@ -43,7 +44,7 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
             // null property value throws here, before the popup is shown.
             Entry textBox1 = new Entry
             {
-                Text = System.Reflection.RuntimeReflectionExtensions.GetRuntimeProperty(Activator.CreateInstance(itemType).GetType(), propertyName).GetValue(this.UpdateObject).ToString().Trim(),
+                Text = Activator.CreateInstance(itemType).GetType().GetRuntimeProperty(propertyName).GetValue(this.UpdateObject).ToString().Trim(),
                 WidthRequest = 170
             };
             #endregion
@@ -104,7 +105,7 @@ namespace GalnoNor.Views.Pages.SpecificObjects.ListPages.Category
                         this.IsPost = false;
                         // The local object is updated only after the server accepted the change,
                         // so the local copy never runs ahead of the server.
-                        System.Reflection.RuntimeReflectionExtensions.GetRuntimeProperty(Activator.CreateInstance(itemType).GetType(), propertyName).SetValue(this.UpdateObject, newValue);
+                        Activator.CreateInstance(itemType).GetType().GetRuntimeProperty(propertyName).SetValue(this.UpdateObject, newValue);
                         (this.UpdateObject as Category).Name = newValue;
                         App.vt.Connection.Update(this.UpdateObject);
                         // The master page is rebuilt because it shows category names, and the list
