@@ -203,12 +203,12 @@ namespace GalnoNor.Views.Pages
             return new Request(248414469, values);
         }
 
-        private bool tab1;
+        private bool tap;
         private async void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
         {
-            // BeginTap and EndTap bracket the handler with the tab1 flag. EndTap runs even when
+            // BeginTap and EndTap bracket the handler with the tap flag. EndTap runs even when
             // the try block throws, because the catch is empty.
-            NewControls.Methods.BeginTap(ref tab1);
+            NewControls.Methods.BeginTap(ref tap);
             try
             {
                 this.IsBusy = true;
@@ -256,7 +256,7 @@ namespace GalnoNor.Views.Pages
             catch
             { 
             }
-            NewControls.Methods.EndTap(ref tab1);
+            NewControls.Methods.EndTap(ref tap);
             
             // The page closes after every send, whether the requests succeeded, failed or threw.
             await this.Navigation.PopModalAsync();

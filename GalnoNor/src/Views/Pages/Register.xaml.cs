@@ -160,9 +160,9 @@ namespace GalnoNor.Views.Pages
             bindings.Add("GSM", gsm);
             bindings.Add("email", email);
             bindings.Add("Name", name);
-            MD5 xamMd5Manager = new MD5();
-            xamMd5Manager.Value = password;
-            bindings.Add("Password", xamMd5Manager.FingerPrint);
+            MD5 md5 = new MD5();
+            md5.Value = password;
+            bindings.Add("Password", md5.FingerPrint);
             bindings.Add("Gender", gender);
             bindings.Add("CreationTime", Views.Methods.General.getServerDate());
 
